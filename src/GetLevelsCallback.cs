@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using com.shephertz.app42.paas.sdk.csharp;
+using com.shephertz.app42.paas.sdk.csharp.storage;
+
+
+/// <summary>
+/// Copies overall-ranked levels into the local LEVELS table and tracks the highest RankAll seen.
+/// </summary>
+public class GetLevelsCallBack : App42CallBack
+{
+    SqliteDatabase sqlDB;
+    public GetLevelsCallBack()
+    {
+    }
+
+    public void OnSuccess(object response)
+    {
+        // Opened per response so each callback instance works on its own connection.
+        sqlDB = new SqliteDatabase("config.db");
+        Storage storageObj = (Storage)response;
+
+        IList<Storage.JSONDocument> jsonDocList = storageObj.GetJsonDocList();
+
+        for (int i = 0; i < jsonDocList.Count; i++)
+        {
+            App42Log.Console("objectId is " + jsonDocList[i].GetDocId());
+            App42Log.Console("jsonDoc is " + jsonDocList[i].GetJsonDoc());
+            SimpleJSON.JObject jsonResult = SimpleJSON.JSON.Parse(jsonDocList[i].GetJsonDoc());
+
+            string name = jsonResult["Name"].Value;
+            string creator = jsonResult["Creator"].Value;
+            string displayName = jsonResult["DisplayName"].Value;
+            string played = jsonResult["Played"].Value;
+            float difficulty = jsonResult["Difficulty"].AsFloat;
+            int likes = jsonResult["Likes"].AsInt;
+            int numberOfPlays = jsonResult["NumberOfPlays"].AsInt;
+            int numberOfPlays7 = jsonResult["NumberOfPlays7"].AsInt;
+            int numberOfPlays1 = jsonResult["NumberOfPlays1"].AsInt;
+            float ratings = jsonResult["Ratings"].AsFloat;
+            float ratings7 = jsonResult["Ratings7"].AsFloat;
+            float ratings1 = jsonResult["Ratings1"].AsFloat;
+            string type = jsonResult["Type"].Value;
+            string status = jsonResult["Status"].Value;
+            int rank1 = jsonResult["Rank1"].AsInt;
+            int rank7 = jsonResult["Rank7"].AsInt;
+            int rankAll = jsonResult["RankAll"].AsInt;
+            int userLevelNumber = jsonResult["UserLevelNumber"].AsInt;
+            // SaveLevelController.rank only ever grows here, so it holds the largest RankAll
+            // across every response, not just this one.
+            if (SaveLevelController.rank < rankAll)
+            {
+                SaveLevelController.rank = rankAll;
+            }
+            string dateTime = jsonResult["DateTime"].Value;
+
+            // A failure on one level is swallowed so the remaining documents still get stored.
+            try
+            {
+                string sql = "SELECT * FROM LEVELS WHERE CREATOR = '" + EscapeSql(creator) + "' and  NAME = '" + EscapeSql(name) + "'";
+                DataTable tblLEVELS = sqlDB.ExecuteQuery(sql);
+                // An existing row only has its statistics refreshed; placed objects are copied
+                // only on first insert, so LEVEL_DETAILS never gets duplicates.
+                if (tblLEVELS.Rows.Count != 0)
+                {
+                    // Numbers are joined with the current culture; the UPDATE touches only rows of
+                    // type User, so a matching row of another type is left unchanged.
+                    sql = "UPDATE LEVELS SET Difficulty = " + difficulty + ", Likes = " + likes + ", NumberOfPlays = " + numberOfPlays + ", NumberOfPlays7 = " + numberOfPlays7 + ", NumberOfPlays1 = " + numberOfPlays1 + ", Ratings = " + ratings + ", Ratings7 = " + ratings7 + ", Ratings1 = " + ratings1 + ", RankAll = " + rankAll + ",Rank7 = " + rank7 + ",Rank1 = " + rank1  + " WHERE TYPE = 'User' and  CREATOR = '" + EscapeSql(creator) + "' and  NAME = '" + EscapeSql(name) + "'";
+                    sqlDB.ExecuteNonQuery(sql); // Update the table LEVELS                   
+                }
+                else
+                {
+                    // Column order must match the LEVELS table layout exactly, since no column
+                    // names are given.
+                    sql = "INSERT INTO LEVELS VALUES('" + EscapeSql(name) + "','" + EscapeSql(creator) + "','" + EscapeSql(displayName) + "','" + EscapeSql(played) + "'," + difficulty + "," + likes + "," + numberOfPlays + "," + numberOfPlays7 + "," + numberOfPlays1 + "," + ratings + "," + ratings7 + "," + ratings1 + ",'" + EscapeSql(type) + "','" + EscapeSql(status) + "'," + rank1 + "," + rank7 + "," + rankAll + ",'" + EscapeSql(dateTime) + "'," + userLevelNumber + ");";
+                    sqlDB.ExecuteNonQuery(sql); // Insert into table LEVELS
+
+                    // A missing Objects array counts as zero, so a level with no objects inserts
+                    // only its LEVELS row.
+                    for (int j = 0; j < jsonResult["Objects"].Count; j++)
+                    {
+                        string objectName = jsonResult["Objects"][j]["ObjectName"].Value;
+                        string objectType = jsonResult["Objects"][j]["ObjectType"].Value;
+                        float positionX = jsonResult["Objects"][j]["PositionX"].AsFloat;
+                        float positionY = jsonResult["Objects"][j]["PositionY"].AsFloat;
+                        float positionZ = jsonResult["Objects"][j]["PositionZ"].AsFloat;
+                        float rotationX = jsonResult["Objects"][j]["RotationX"].AsFloat;
+                        float rotationY = jsonResult["Objects"][j]["RotationY"].AsFloat;
+                        float rotationZ = jsonResult["Objects"][j]["RotationZ"].AsFloat;
+                        float rotationW = jsonResult["Objects"][j]["RotationW"].AsFloat;
+                        float scaleX = jsonResult["Objects"][j]["ScaleX"].AsFloat;
+                        float scaleY = jsonResult["Objects"][j]["ScaleY"].AsFloat;
+                        float scaleZ = jsonResult["Objects"][j]["ScaleZ"].AsFloat;
+
+                        sql = "INSERT INTO LEVEL_DETAILS VALUES('" + EscapeSql(name) + "','" + EscapeSql(creator) + "','" + EscapeSql(objectName) + "','" + EscapeSql(objectType) + "'," + positionX + "," + positionY + "," + positionZ + "," + rotationX + "," + rotationY + "," + rotationZ + "," + rotationW + "," + scaleX + "," + scaleY + "," + scaleZ + ");";
+                        sqlDB.ExecuteNonQuery(sql); // Insert into table LEVEL_DETAILS                     
+                    }
+                }
+            }
+            catch (Exception)
+            { }
+        }
+        // Raised even when the list is empty, carrying the current rank.
+        EventManager.GetInstance().DispatchOnGetLevelsRankAllSuccess(SaveLevelController.rank);
+    }
+
+    public void OnException(Exception exception)
+    {
+        App42Exception e = (App42Exception)exception;
+        int appErrorCode = e.GetAppErrorCode();
+        int httpErrorCode = e.GetHttpErrorCode();
+
+        // Codes 2600 to 2611 are treated as an empty result, so listeners still get success with
+        // the rank unchanged.
+        if ((appErrorCode >= 2600) && (appErrorCode <= 2611))
+        {
+            EventManager.GetInstance().DispatchOnGetLevelsRankAllSuccess(SaveLevelController.rank);
+        }
+        else
+        {
+            EventManager.GetInstance().DispatchOnGetLevelsRankAllFailed();
+        }
+    }
+
+    private static string EscapeSql(string value)
+    {
+        return value == null ? string.Empty : value.Replace("'", "''");
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Has no behaviour; Start and Update are empty.
+/// </summary>
+public class SaveLevelObjects : MonoBehaviour {
+    
+	void Start () {
+		
+	}
+	
+	
+	void Update () {
+		
+	}
+
+}

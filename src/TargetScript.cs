@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Has no behaviour; Start and Update are empty.
+/// </summary>
+public class TargetScript : MonoBehaviour {
+    
+	void Start () {
+		
+	}
+		
+	void Update () {
+        
+	}
+}
