@@ -34,8 +34,9 @@ public class CreateProfileController : MonoBehaviour {
 	void OnEnable()
 	{
 		// Subscribed in OnEnable and removed in OnDisable so a disabled screen never receives
-		// login errors.
+		// login errors or sign-ups.
 		EventManager.GetInstance().OnLoginException += OnLoginException;
+		EventManager.GetInstance().OnSignedUp += OnSignedUp;
 		messagePanelAuto.gameObject.SetActive (false);
 		messagePanelManual.gameObject.SetActive (false);
 
@@ -51,6 +52,7 @@ public class CreateProfileController : MonoBehaviour {
 	void OnDisable()
 	{
 		EventManager.GetInstance().OnLoginException -= OnLoginException;
+		EventManager.GetInstance().OnSignedUp -= OnSignedUp;
 	}
 
 	void Update () {
@@ -93,9 +95,7 @@ public class CreateProfileController : MonoBehaviour {
 	
 	void OnSignedUp()
 	{
-
-
-
+		StartCoroutine(LoadGameScene());
 	}
 
 	IEnumerator LoadGameScene() {

@@ -1473,12 +1473,14 @@ public class LevelsDisplayController: MonoBehaviour {
 			SoundManager1.GetInstance ().musicSource.Stop ();
 			SoundBtn.image.sprite = soundOff;
 			PlayerData.GetInstance ().IsSoundOn = false;
+			EventManager.GetInstance ().DispatchOnSoundToggle (false);
 			SaveData.SaveProgress ();
 		} else if (PlayerData.GetInstance ().IsSoundOn == false) {
 			SoundManager1.GetInstance ().PlaySingle ("BtnSound");
 			SoundManager1.GetInstance ().musicSource.Play ();
 			SoundBtn.image.sprite = soundOn;
 			PlayerData.GetInstance ().IsSoundOn = true;
+			EventManager.GetInstance ().DispatchOnSoundToggle (true);
 			SaveData.SaveProgress ();
 		}
 	}

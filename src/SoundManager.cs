@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class SoundManager : MonoBehaviour {
 
 	[SerializeField]
-	AudioSource musicSource;
+	public AudioSource musicSource;
 	
 	[SerializeField]
 	AudioSource countiniousSoundSource;

@@ -25,10 +25,10 @@ public class Teleport : MonoBehaviour {
             gameObject.GetComponent<Animation>().Play();
             otherTeleport.GetComponent<Animation>().Play();
             collider.transform.position = otherTeleport.transform.position;
-            // Untagging the ball keeps the other end's trigger from sending it straight back,
-            // since it arrives inside that trigger too; it also stops the goal counting it, which
-            // checks for the Ball tag.
-            collider.gameObject.tag = "Untagged";
+            // Retagging the ball "Ball1" keeps the other end's trigger from sending it straight
+            // back, since it arrives inside that trigger too and only takes "Ball"; the goal still
+            // counts it, as it checks for both tags.
+            collider.gameObject.tag = "Ball1";
         }
     }
 }

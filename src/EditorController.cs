@@ -9,7 +9,7 @@ using System;
 /// Editor controller. It spawns pieces from the buttons, moves, pinch-scales and rotates them by
 /// touch, names the level and saves it to LEVELS and LEVEL_DETAILS.
 /// </summary>
-public class B1Controller : MonoBehaviour
+public class EditorController : MonoBehaviour
 {
     public GameObject teleport1;
     public GameObject teleport2;
@@ -388,6 +388,7 @@ public class B1Controller : MonoBehaviour
 
                     
                     PlayerData.GetInstance().LastLevelName=givenLevelName.text;
+                    PlayerData.GetInstance().LastUserLevelNumber++;
                     SaveLevel();
                 }
             }
@@ -440,7 +441,7 @@ public class B1Controller : MonoBehaviour
             string[] commands=new string[levelObjectList.levelObjects.Count];
 
             // Values must follow LEVELS' column order. Every field after displayName comes from
-            // LevelObjectList's own values.
+            // LevelObjectList's own values, except the last: the creator's level number.
             string cmd="INSERT INTO LEVELS VALUES('"+SqlText.Escape(levelObjectList.levelName)+"','"+SqlText.Escape(levelObjectList.creator)+"','"+SqlText.Escape(levelObjectList.displayName)+"','"+
             levelObjectList.played+"',"+
             levelObjectList.difficulty+","+
@@ -456,8 +457,8 @@ public class B1Controller : MonoBehaviour
             levelObjectList.rank1+","+
             levelObjectList.rank7+","+
             levelObjectList.rankAll+",'"+
-            levelObjectList.creationDateTime
-            +"');";
+            levelObjectList.creationDateTime+"',"+
+            PlayerData.GetInstance().LastUserLevelNumber+");";
 
             sqlDB.ExecuteNonQuery(cmd);
 
@@ -472,9 +473,9 @@ public class B1Controller : MonoBehaviour
                 levelObjectList.levelObjects[k].position.x+","+
                 levelObjectList.levelObjects[k].position.y+","+
                 levelObjectList.levelObjects[k].position.z+","+
-                levelObjectList.levelObjects[k].rotation.x+","+
-                levelObjectList.levelObjects[k].rotation.y+","+
-                levelObjectList.levelObjects[k].rotation.z+","+
+                levelObjectList.levelObjects[k].rotation.eulerAngles.x+","+
+                levelObjectList.levelObjects[k].rotation.eulerAngles.y+","+
+                levelObjectList.levelObjects[k].rotation.eulerAngles.z+","+
                 levelObjectList.levelObjects[k].rotation.w+","+
                 levelObjectList.levelObjects[k].scale.x+","+
                 levelObjectList.levelObjects[k].scale.y+","+

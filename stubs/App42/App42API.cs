@@ -1,0 +1,68 @@
+// Stand-in for the App42 cloud SDK's entry points: the callback interface, the service builders,
+// its exception type and its console log. The services answer from a local document store.
+using System;
+using com.shephertz.app42.paas.sdk.csharp.customcode;
+using com.shephertz.app42.paas.sdk.csharp.social;
+using com.shephertz.app42.paas.sdk.csharp.storage;
+using com.shephertz.app42.paas.sdk.csharp.upload;
+using com.shephertz.app42.paas.sdk.csharp.user;
+
+namespace com.shephertz.app42.paas.sdk.csharp
+{
+	public interface App42CallBack
+	{
+		void OnSuccess(object response);
+		void OnException(Exception e);
+	}
+
+	public static class App42API
+	{
+		/// <summary>The keys are not checked: the local store needs none.</summary>
+		public static void Initialize(string apiKey, string secretKey)
+		{
+		}
+
+		public static StorageService BuildStorageService() { return new StorageService(); }
+		public static CustomCodeService BuildCustomCodeService() { return new CustomCodeService(); }
+		public static UploadService BuildUploadService() { return new UploadService(); }
+		public static UserService BuildUserService() { return new UserService(); }
+	}
+
+	public class ServiceAPI
+	{
+		public ServiceAPI(string apiKey, string secretKey)
+		{
+		}
+
+		public SocialService BuildSocialService() { return new SocialService(); }
+		public StorageService BuildStorageService() { return new StorageService(); }
+	}
+
+	public class App42Exception : Exception
+	{
+		readonly int httpErrorCode;
+		readonly int appErrorCode;
+
+		public App42Exception(string message, int httpErrorCode, int appErrorCode) : base(message)
+		{
+			this.httpErrorCode = httpErrorCode;
+			this.appErrorCode = appErrorCode;
+		}
+
+		public int GetAppErrorCode() { return appErrorCode; }
+		public int GetHttpErrorCode() { return httpErrorCode; }
+
+		public override string ToString()
+		{
+			return "App42Exception(" + httpErrorCode + "/" + appErrorCode + "): " + Message;
+		}
+	}
+
+	public static class App42Log
+	{
+		public static void Console(string message)
+		{
+			System.Console.WriteLine("App42: " + message);
+		}
+	}
+}
