@@ -214,6 +214,8 @@ public static class Program
 			if (c is Toggle) sb.Append(" toggle=").Append(((Toggle)c).isOn ? "on" : "off");
 			if (c is Slider) sb.Append(" value=").Append(((Slider)c).value);
 			if (c is Button) sb.Append(" [button]");
+			if (c is AudioSource && ((AudioSource)c).clip != null || c is AudioSource && ((AudioSource)c).isPlaying)
+				sb.Append(" audio=").Append(((AudioSource)c).isPlaying ? "playing" : "stopped").Append(((AudioSource)c).mute ? ",muted" : "");
 		}
 		if (go.GetComponent<Renderer>() != null || go.GetComponent<Collider2D>() != null)
 			sb.Append(" at ").Append(go.transform.position).Append(" turned ").Append(go.transform.eulerAngles.z.ToString("0.#")).Append(" scale ").Append(go.transform.lossyScale);

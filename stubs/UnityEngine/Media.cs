@@ -50,7 +50,11 @@ namespace UnityEngine
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		/// <summary>Prints the clip's name, as nothing can be heard.</summary>
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			if (!mute && clip != null) Engine.Out.WriteLine("[sound] " + clip.name);
+		}
 	}
 
 	public class Animator : Behaviour
