@@ -62,7 +62,14 @@ namespace com.shephertz.app42.paas.sdk.csharp
 	{
 		public static void Console(string message)
 		{
-			System.Console.WriteLine("App42: " + message);
+			UnityEngine.Engine.Out.WriteLine("App42: " + message);
 		}
+	}
+
+	/// <summary>Answers reach the game's callbacks on the next frame, as a network answer would.</summary>
+	internal static class Reply
+	{
+		public static void Success(App42CallBack cb, object response) { UnityEngine.Engine.Post(() => cb.OnSuccess(response)); }
+		public static void Failure(App42CallBack cb, Exception e) { UnityEngine.Engine.Post(() => cb.OnException(e)); }
 	}
 }

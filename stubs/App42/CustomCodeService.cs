@@ -1,6 +1,6 @@
 // Stand-in for the App42 cloud SDK's custom code service and for the game's server functions that
 // it runs. They work on the local document store, in the db named by CustomCodeService.DbName:
-// "SaveLevel", "SubmitRating", "AddRemoveFollower" and "SendPushMessage". Answers come at once.
+// "SaveLevel", "SubmitRating", "AddRemoveFollower" and "SendPushMessage". Answers come on the next frame.
 using System;
 using System.Text.Json.Nodes;
 using SimpleJSON;
@@ -23,13 +23,13 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
 				case "AddRemoveFollower": answer = AddRemoveFollower(doc); break;
 				case "SendPushMessage": answer = new JSONClass(); answer.Add("Sent", true); break;
 				default:
-					cb.OnException(new App42Exception("Not Found: no custom code named '" + name + "'", 404, 1800));
+					Reply.Failure(cb, new App42Exception("Not Found: no custom code named '" + name + "'", 404, 1800));
 					return;
 			}
 			if (answer == null)
-				cb.OnException(new App42Exception("Bad Request: '" + name + "' is missing fields it needs", 400, 1400));
+				Reply.Failure(cb, new App42Exception("Bad Request: '" + name + "' is missing fields it needs", 400, 1400));
 			else
-				cb.OnSuccess(answer);
+				Reply.Success(cb, answer);
 		}
 
 		/// <summary>

@@ -71,10 +71,10 @@ namespace com.shephertz.app42.paas.sdk.csharp.social
 			FacebookProfile account = FacebookAccounts.FindByToken(accessToken);
 			if (account == null)
 			{
-				cb.OnException(new App42Exception("Unauthorized: the Facebook access token is not valid", 401, 1401));
+				Reply.Failure(cb, new App42Exception("Unauthorized: the Facebook access token is not valid", 401, 1401));
 				return;
 			}
-			cb.OnSuccess(new Social(userName, accessToken, Profile(account), null));
+			Reply.Success(cb, new Social(userName, accessToken, Profile(account), null));
 		}
 
 		/// <summary>
@@ -85,7 +85,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.social
 		{
 			if (string.IsNullOrEmpty(accessToken))
 			{
-				cb.OnException(new App42Exception("Unauthorized: no Facebook access token", 401, 1401));
+				Reply.Failure(cb, new App42Exception("Unauthorized: no Facebook access token", 401, 1401));
 				return;
 			}
 			List<Social.Friends> friends = new List<Social.Friends>();
@@ -96,7 +96,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.social
 					DocumentStore.Text(doc.Json["Picture"]), string.Equals(DocumentStore.Text(installed), "true", System.StringComparison.OrdinalIgnoreCase)));
 			}
 			FacebookProfile account = FacebookAccounts.FindByToken(accessToken);
-			cb.OnSuccess(new Social(account == null ? null : account.Name, accessToken,
+			Reply.Success(cb, new Social(account == null ? null : account.Name, accessToken,
 				account == null ? null : Profile(account), friends));
 		}
 

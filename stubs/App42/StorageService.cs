@@ -1,4 +1,4 @@
-// Stand-in for the App42 cloud SDK's storage service: queries, paging and inserts answered at once
+// Stand-in for the App42 cloud SDK's storage service: queries, paging and inserts answered on the next frame
 // from the local document store (see DocumentStore.cs). A query that finds nothing answers
 // App42Exception 404 / 2608.
 using System;
@@ -114,11 +114,11 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
 			}
 			if (doc == null)
 			{
-				cb.OnException(new App42Exception("Bad Request: the document is not a JSON object", 400, 1400));
+				Reply.Failure(cb, new App42Exception("Bad Request: the document is not a JSON object", 400, 1400));
 				return;
 			}
 			StoredDoc stored = DocumentStore.Insert(db, collection, doc);
-			cb.OnSuccess(ToStorage(new List<StoredDoc> { stored }));
+			Reply.Success(cb, ToStorage(new List<StoredDoc> { stored }));
 		}
 
 		static List<StoredDoc> Find(string db, string collection, Query q)
@@ -129,10 +129,10 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
 		static void Answer(string db, string collection, List<StoredDoc> docs, App42CallBack cb)
 		{
 			if (docs.Count == 0)
-				cb.OnException(new App42Exception("Not Found: no document in '" + db + "/" + collection
+				Reply.Failure(cb, new App42Exception("Not Found: no document in '" + db + "/" + collection
 					+ "' matches the query", 404, 2608));
 			else
-				cb.OnSuccess(ToStorage(docs));
+				Reply.Success(cb, ToStorage(docs));
 		}
 
 		static Storage ToStorage(List<StoredDoc> docs)

@@ -30,17 +30,17 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
 		{
 			if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(password))
 			{
-				cb.OnException(new App42Exception("Bad Request: userName and password are required", 400, 1400));
+				Reply.Failure(cb, new App42Exception("Bad Request: userName and password are required", 400, 1400));
 				return;
 			}
 			if (DocumentStore.FindFirst(Db, Collection, "userName", userName) != null)
 			{
-				cb.OnException(new App42Exception("Bad Request: UserName '" + userName + "' already exists", 400, 2001));
+				Reply.Failure(cb, new App42Exception("Bad Request: UserName '" + userName + "' already exists", 400, 2001));
 				return;
 			}
 			JsonObject doc = new JsonObject { ["userName"] = userName, ["password"] = Digest(password) };
 			DocumentStore.Insert(Db, Collection, doc);
-			cb.OnSuccess(new User(userName));
+			Reply.Success(cb, new User(userName));
 		}
 
 		public void Authenticate(string userName, string password, App42CallBack cb)
@@ -48,15 +48,15 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
 			StoredDoc doc = string.IsNullOrEmpty(userName) ? null : DocumentStore.FindFirst(Db, Collection, "userName", userName);
 			if (doc == null)
 			{
-				cb.OnException(new App42Exception("Not Found: UserName '" + userName + "' does not exist", 404, 2000));
+				Reply.Failure(cb, new App42Exception("Not Found: UserName '" + userName + "' does not exist", 404, 2000));
 				return;
 			}
 			if (DocumentStore.Text(doc.Json["password"]) != Digest(password ?? string.Empty))
 			{
-				cb.OnException(new App42Exception("Unauthorized: UserName/Password did not match. Authentication Failed.", 401, 2002));
+				Reply.Failure(cb, new App42Exception("Unauthorized: UserName/Password did not match. Authentication Failed.", 401, 2002));
 				return;
 			}
-			cb.OnSuccess(new User(userName));
+			Reply.Success(cb, new User(userName));
 		}
 
 		static string Digest(string password)

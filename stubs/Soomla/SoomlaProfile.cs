@@ -1,6 +1,6 @@
 // Stand-in for the Soomla profile plug-in (a sign-in and social service). Only Facebook works:
-// Login signs in the Facebook stand-in's account at once and reports it through
-// ProfileEvents.OnLoginFinished; Invite and Like report finished. Each prints one line.
+// Login signs in the Facebook stand-in's account and reports it through ProfileEvents.OnLoginFinished
+// on the next frame; Invite and Like report finished the same way. Each prints one line.
 using System;
 using System.Collections.Generic;
 using Facebook;
@@ -37,27 +37,27 @@ namespace Soomla.Profile
 
 		internal static void LoginFinished(UserProfile profile)
 		{
-			if (OnLoginFinished != null) OnLoginFinished(profile, false, "");
+			UnityEngine.Engine.Post(() => { if (OnLoginFinished != null) OnLoginFinished(profile, false, ""); });
 		}
 
 		internal static void LoginFailed(Provider provider, string message)
 		{
-			if (OnLoginFailed != null) OnLoginFailed(provider, message, false, "");
+			UnityEngine.Engine.Post(() => { if (OnLoginFailed != null) OnLoginFailed(provider, message, false, ""); });
 		}
 
 		internal static void InviteFinished(Provider provider, string requestId, List<string> invitedIds)
 		{
-			if (OnInviteFinished != null) OnInviteFinished(provider, requestId, invitedIds, "");
+			UnityEngine.Engine.Post(() => { if (OnInviteFinished != null) OnInviteFinished(provider, requestId, invitedIds, ""); });
 		}
 
 		internal static void InviteFailed(Provider provider, string message)
 		{
-			if (OnInviteFailed != null) OnInviteFailed(provider, message, "");
+			UnityEngine.Engine.Post(() => { if (OnInviteFailed != null) OnInviteFailed(provider, message, ""); });
 		}
 
 		internal static void SocialActionFinished(Provider provider, SocialActionType action)
 		{
-			if (OnSocialActionFinished != null) OnSocialActionFinished(provider, action, "");
+			UnityEngine.Engine.Post(() => { if (OnSocialActionFinished != null) OnSocialActionFinished(provider, action, ""); });
 		}
 	}
 
@@ -80,7 +80,7 @@ namespace Soomla.Profile
 				return;
 			}
 			FacebookAccounts.SignIn();
-			Console.WriteLine("Soomla: signed in to Facebook as " + FacebookAccounts.Current.Name);
+			UnityEngine.Engine.Out.WriteLine("Soomla: signed in to Facebook as " + FacebookAccounts.Current.Name);
 			ProfileEvents.LoginFinished(GetStoredUserProfile(provider));
 		}
 
@@ -91,13 +91,13 @@ namespace Soomla.Profile
 				ProfileEvents.InviteFailed(provider, "Not signed in");
 				return;
 			}
-			Console.WriteLine("Soomla: invite sent to Facebook friends: " + inviteMessage);
+			UnityEngine.Engine.Out.WriteLine("Soomla: invite sent to Facebook friends: " + inviteMessage);
 			ProfileEvents.InviteFinished(provider, Guid.NewGuid().ToString("N"), new List<string>());
 		}
 
 		public static void Like(Provider provider, string pageId, object reward)
 		{
-			Console.WriteLine("Soomla: liked Facebook page " + pageId);
+			UnityEngine.Engine.Out.WriteLine("Soomla: liked Facebook page " + pageId);
 			ProfileEvents.SocialActionFinished(provider, SocialActionType.LIKE);
 		}
 
