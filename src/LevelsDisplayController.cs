@@ -719,7 +719,7 @@ public class LevelsDisplayController: MonoBehaviour {
 				OnLevelSelectedToEdit (LevelSample.Creator.text, LevelSample.LevelName.text);
 			});
 		} else {
-			editOrPlayButton.GetComponentInChildren<Text> ().text = "Play";
+			editOrPlayButton.GetComponentInChildren<Text> (true).text = "Play";
 			editOrPlayButton.onClick.RemoveAllListeners ();
 			editOrPlayButton.onClick.AddListener (() => {
 				OnLevelSelectedToPlay (LevelSample.Creator.text, LevelSample.LevelName.text, LevelSample.DisplayName.text, LevelSample.LevelImage.color);

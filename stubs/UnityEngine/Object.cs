@@ -157,9 +157,10 @@ namespace UnityEngine
 				if (!c.destroyed && c is T) list.Add((T)(object)c);
 			return list.ToArray();
 		}
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			foreach (Component c in ComponentsInChildren(typeof(T), false)) return (T)(object)c;
+			foreach (Component c in ComponentsInChildren(typeof(T), includeInactive)) return (T)(object)c;
 			return default(T);
 		}
 		public T[] GetComponentsInChildren<T>()
@@ -210,6 +211,7 @@ namespace UnityEngine
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public bool CompareTag(string t) { return owner.tag == t; }
 	}
