@@ -13,6 +13,7 @@ public class ShowRemoveLineHint : MonoBehaviour
 		if(PlayerData.GetInstance().RemoveLineTip < 2) 
 		{
 			hintLine = GameObject.FindGameObjectsWithTag("DrawLine");
+			i = 0;
 			// With no lines drawn the hint stays but no use is counted, so it can show again
 			// later.
 			if(hintLine.Length > 0) 
