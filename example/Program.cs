@@ -158,6 +158,7 @@ public static class Program
 		else throw new Exception(target + " is not an InputField or Text");
 	}
 
+	/// <summary>Presses a button, or flips a toggle, as a tap on it would.</summary>
 	static void Click(string name, int n)
 	{
 		int seen = 0;
@@ -165,14 +166,20 @@ public static class Program
 		{
 			if (!go.activeInHierarchy || go.name != name) continue;
 			Button b = go.GetComponent<Button>();
-			if (b == null || !b.enabled) continue;
+			Toggle toggle = go.GetComponent<Toggle>();
+			if ((b == null || !b.enabled) && toggle == null) continue;
 			if (++seen < n) continue;
 			foreach (Component c in go.GetComponents<Component>())
 				if (c is IPointerClickHandler) ((IPointerClickHandler)c).OnPointerClick(new PointerEventData());
-			b.onClick.Invoke();
+			if (b != null) b.onClick.Invoke();
+			if (toggle != null)
+			{
+				toggle.isOn = !toggle.isOn;
+				toggle.onValueChanged.Invoke();
+			}
 			return;
 		}
-		throw new Exception("no active button number " + n + " named " + name);
+		throw new Exception("no active button or toggle number " + n + " named " + name);
 	}
 
 	static void Show()
