@@ -1,9 +1,6 @@
 // Stand-in for the App42 cloud SDK's user service: accounts kept in the local document store
-// (db "app42", collection "users", documents {"userName","password"}; the password is kept as its
-// SHA-256 hex digest) and checked for real.
+// (db "app42", collection "users", documents {"userName","password"}) and checked for real.
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace com.shephertz.app42.paas.sdk.csharp.user
@@ -28,40 +25,30 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
 		/// <summary>The email is not kept.</summary>
 		public void CreateUser(string userName, string password, string email, App42CallBack cb)
 		{
-			if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(password))
-			{
-				Reply.Failure(cb, new App42Exception("Bad Request: userName and password are required", 400, 1400));
-				return;
-			}
 			if (DocumentStore.FindFirst(Db, Collection, "userName", userName) != null)
 			{
 				Reply.Failure(cb, new App42Exception("Bad Request: UserName '" + userName + "' already exists", 400, 2001));
 				return;
 			}
-			JsonObject doc = new JsonObject { ["userName"] = userName, ["password"] = Digest(password) };
+			JsonObject doc = new JsonObject { ["userName"] = userName, ["password"] = password };
 			DocumentStore.Insert(Db, Collection, doc);
 			Reply.Success(cb, new User(userName));
 		}
 
 		public void Authenticate(string userName, string password, App42CallBack cb)
 		{
-			StoredDoc doc = string.IsNullOrEmpty(userName) ? null : DocumentStore.FindFirst(Db, Collection, "userName", userName);
+			StoredDoc doc = DocumentStore.FindFirst(Db, Collection, "userName", userName);
 			if (doc == null)
 			{
 				Reply.Failure(cb, new App42Exception("Not Found: UserName '" + userName + "' does not exist", 404, 2000));
 				return;
 			}
-			if (DocumentStore.Text(doc.Json["password"]) != Digest(password ?? string.Empty))
+			if (DocumentStore.Text(doc.Json["password"]) != password)
 			{
 				Reply.Failure(cb, new App42Exception("Unauthorized: UserName/Password did not match. Authentication Failed.", 401, 2002));
 				return;
 			}
 			Reply.Success(cb, new User(userName));
-		}
-
-		static string Digest(string password)
-		{
-			return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(password))).ToLowerInvariant();
 		}
 	}
 }
