@@ -68,7 +68,7 @@ public class EditorController : MonoBehaviour
     Scene scene;
 
     public Text DebugText;
-    float percentage;
+    float percentage = 1;
     static bool MakeLevel=true; 
 
 
@@ -389,6 +389,7 @@ public class EditorController : MonoBehaviour
                     
                     PlayerData.GetInstance().LastLevelName=givenLevelName.text;
                     PlayerData.GetInstance().LastUserLevelNumber++;
+                    SaveData.SaveProgress();
                     SaveLevel();
                 }
             }

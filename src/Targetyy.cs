@@ -68,13 +68,6 @@ public class Targetyy : MonoBehaviour {
             if (score < 3)
                 SoundManager1.GetInstance().PlaySingle("bubble");
 
-            //dont increase target hit count if the solution line was never created rather it was played through editor
-            if (RecordSolution.pointer == 0 && scene.name == "EditPlay")
-            {
-                // Reset to 0 so the ++ below leaves the count at 1 and hits made without a
-                // recorded line never add up.
-                score = 0;
-            }
             score++;
             rhombus.GetComponent<Animation>().Play();
             // In EditPlay, three hits finish the test run whatever maxScore is.
