@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Microsoft.Data.Sqlite;
 using Xunit;
 
@@ -102,6 +103,26 @@ public sealed class Host : IDisposable
 		string dir = Path.Combine(Store, db, collection);
 		Directory.CreateDirectory(dir);
 		File.WriteAllText(Path.Combine(dir, DateTime.UtcNow.Ticks.ToString("D20") + Guid.NewGuid().ToString("N") + ".json"), json);
+	}
+
+	/// <summary>What each `show` printed, in order.</summary>
+	public static List<string> Shows(string output)
+	{
+		List<string> shows = new List<string>();
+		foreach (string part in output.Split("> show\n").Skip(1))
+		{
+			int end = part.IndexOf("\n> ");
+			shows.Add(end < 0 ? part : part.Substring(0, end));
+		}
+		return shows;
+	}
+
+	/// <summary>The text after the last occurrence of a marker, e.g. what the last "show" printed.</summary>
+	public static string After(string output, string marker)
+	{
+		int i = output.LastIndexOf(marker, StringComparison.Ordinal);
+		Assert.True(i >= 0, marker + " not in output:\n" + output);
+		return output.Substring(i);
 	}
 
 	public void Dispose()

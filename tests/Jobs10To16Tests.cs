@@ -60,24 +60,6 @@ public class Jobs10To16Tests
 	/// <summary>Opens the player's first own level in the editor from Circle / My levels.</summary>
 	const string EditMine = "call LevelsDisplayController.OnShowLevels; call LevelsDisplayController.showCircle; click LevelButton 1; ";
 
-	/// <summary>What each "show" printed, in order.</summary>
-	static List<string> Shows(string output)
-	{
-		List<string> shows = new List<string>();
-		foreach (string part in output.Split("> show\n").Skip(1))
-		{
-			int end = part.IndexOf("\n> ");
-			shows.Add(end < 0 ? part : part.Substring(0, end));
-		}
-		return shows;
-	}
-
-	/// <summary>The output from the last occurrence of the marker on.</summary>
-	static string After(string output, string marker)
-	{
-		return output.Substring(output.LastIndexOf(marker));
-	}
-
 	static int Count(string text, string part)
 	{
 		return Regex.Matches(text, Regex.Escape(part)).Count;
@@ -116,14 +98,14 @@ public class Jobs10To16Tests
 			h.SignUp("carol", "pw");
 			string output = h.Run("call LevelsDisplayController.OnShowLevels; click LevelButton 1; wait 1.2; show; " + DrawLine
 				+ "; hit Ball(Clone) Target(Clone); wait 1; show; hit Ball(Clone) Target(Clone); hit Ball(Clone) Target(Clone); wait 3.5; call LevelsDisplayController.OnShowLevels; show");
-			List<string> shows = Shows(output);
+			List<string> shows = Host.Shows(output);
 			Assert.Contains("BackGround sprite=BackGround color=#FFB06AFF", shows[0]);
 			Assert.Contains("Brain(Clone) sprite=Brain at (-1.00, 3.00, 0.00)", shows[0]);
 			Assert.Contains("Target(Clone) sprite=Target at (1.00, -3.00, 0.00)", shows[0]);
 			Assert.Contains("Ball(Clone) sprite=Ball at (-1.00, 3.00, 0.00)", shows[0]);
 			Assert.Contains("Line line (-0.40, 0.73, 0.00) to (0.60, -0.27, 0.00) at (0.10, 0.23, 0.00) turned 315", shows[1]);
 			Assert.Contains("TargetFill fill=0.33", shows[1]);
-			Assert.Contains("[scene] MainMenu", After(output, "> hit "));
+			Assert.Contains("[scene] MainMenu", Host.After(output, "> hit "));
 			// The next level, Easy Peasey, is open now: only the five after it are locked.
 			Assert.Equal(5, Count(shows[2], "Lock [button]"));
 		}
@@ -138,10 +120,10 @@ public class Jobs10To16Tests
 			// Tile 5 is pressed straight away (the host has no lock overlay) to reach Tele - Pot.
 			string output = h.Run("call LevelsDisplayController.OnShowLevels; click LevelButton 5; wait 1.2; enter Teleport_1_IN Ball(Clone); show; "
 				+ Hit3 + "; wait 3.5; call LevelsDisplayController.OnShowLevels; show");
-			List<string> shows = Shows(output);
+			List<string> shows = Host.Shows(output);
 			Assert.Equal(1, Count(shows[0], "Ball(Clone)"));
 			Assert.Contains("Ball(Clone) sprite=Ball at (1.50, 0.50, 0.00)", shows[0]);
-			Assert.Contains("[scene] MainMenu", After(output, "> hit "));
+			Assert.Contains("[scene] MainMenu", Host.After(output, "> hit "));
 			Assert.Equal("Yes", One(h, "SELECT Played FROM LEVELS WHERE Name = 'Tele - Pot'"));
 			// Tele - Pot is level 5, so only Top Down stays locked.
 			Assert.Equal(1, Count(shows[1], "Lock [button]"));
@@ -156,7 +138,7 @@ public class Jobs10To16Tests
 		using (Host h = new Host())
 		{
 			string[] outputs = SixPlayed(h, "call LevelsDisplayController.OnCreateNewLevel; show");
-			List<string> first = Shows(outputs[0]), second = Shows(outputs[1]);
+			List<string> first = Host.Shows(outputs[0]), second = Host.Shows(outputs[1]);
 			Assert.Equal(4, Count(outputs[0], "[scene] Play"));
 			// A finished level shows the complete panel, which sends the default rating and goes home.
 			Assert.Contains("LevelCompletedPanel", first[0]);
@@ -172,16 +154,16 @@ public class Jobs10To16Tests
 			// Fence ends on the unlocked message instead.
 			Assert.Contains("Message text=\"You unlocked the level editor and the community levels!\"", second[1]);
 			Assert.DoesNotContain("LevelCompletedPanel", second[1]);
-			Assert.Contains("[scene] MainMenu", After(outputs[1], "> click OK"));
+			Assert.Contains("[scene] MainMenu", Host.After(outputs[1], "> click OK"));
 			List<Dictionary<string, object>> ratings = h.Rows("SELECT * FROM RATINGS ORDER BY LevelName");
 			Assert.Equal(new[] { "Easy Peasey", "Nu Bee", "Piece Of Cake", "Tele - Pot", "Windy" }, ratings.Select(r => (string)r["LevelName"]));
 			Assert.All(ratings, r => Assert.Equal(1L, r["Rating"]));
 			Assert.Equal(5, h.Docs("RATINGS").Count);
 			string later = h.Run("call LevelsDisplayController.OnShowLevels; show; call LevelsDisplayController.OnCreateNewLevel");
 			// Played levels are now hidden and nothing is locked; the editor opens.
-			Assert.DoesNotContain("Lock [button]", Shows(later)[0]);
-			Assert.Contains("LevelName text=\"Top Down\"", Shows(later)[0]);
-			Assert.DoesNotContain("LevelName text=\"Windy\"", Shows(later)[0]);
+			Assert.DoesNotContain("Lock [button]", Host.Shows(later)[0]);
+			Assert.Contains("LevelName text=\"Top Down\"", Host.Shows(later)[0]);
+			Assert.DoesNotContain("LevelName text=\"Windy\"", Host.Shows(later)[0]);
 			Assert.Contains("[scene] Editor", later);
 		}
 	}
@@ -194,10 +176,10 @@ public class Jobs10To16Tests
 			h.SignUp("carol", "pw");
 			string windy = h.Run(Basic(4) + "call LevelsDisplayController.OnShowLevels; show");
 			// Windy is level 4, so levels up to Tele - Pot open, Fence and Top Down stay locked.
-			Assert.Equal(2, Count(Shows(windy)[0], "Lock [button]"));
+			Assert.Equal(2, Count(Host.Shows(windy)[0], "Lock [button]"));
 			string topDown = h.Run("call LevelsDisplayController.OnShowLevels; click LevelButton 7; wait 1.2; " + Hit3 + "; wait 2.5; show; click OK; "
 				+ "call LevelsDisplayController.OnShowLevels; click LevelButton 1; wait 1.2; " + Hit3 + "; wait 2.3; show; wait 1.2; call LevelsDisplayController.OnCreateNewLevel");
-			List<string> shows = Shows(topDown);
+			List<string> shows = Host.Shows(topDown);
 			Assert.Contains("You unlocked the level editor", shows[0]);
 			// Past six, a finished level shows the complete panel and the counter stays unlocked.
 			Assert.Contains("LevelCompletedPanel", shows[1]);
@@ -217,7 +199,7 @@ public class Jobs10To16Tests
 			AddBobLevel(h);
 			string output = h.Run("call LevelsDisplayController.OnLevelSelectedToPlay bob \"Bob Level\" Bob #FF9B71FF; wait 1.2; " + DrawLine + "; " + Hit3
 				+ "; wait 2.2; show; click Star4; click Like; type RateScript.Review Nice one; click FollowButton; show; click SubmitRating");
-			List<string> shows = Shows(output);
+			List<string> shows = Host.Shows(output);
 			Assert.Contains("CreatorName text=\"Bob\"", shows[0]);
 			Assert.Contains("RatedLevelName text=\"Bob Level\"", shows[0]);
 			Assert.Contains("LikeCount text=\"0\"", shows[0]);
@@ -225,7 +207,7 @@ public class Jobs10To16Tests
 			Assert.Equal(4, Count(shows[1], "color=#FFD600FF [button]"));
 			Assert.Contains("Text text=\"UnFollow\"", shows[1]);
 			Assert.Contains("Review text=\"Nice one\"", shows[1]);
-			Assert.Contains("[scene] MainMenu", After(output, "> click SubmitRating"));
+			Assert.Contains("[scene] MainMenu", Host.After(output, "> click SubmitRating"));
 			Assert.DoesNotContain("[ad]", output);
 			Dictionary<string, object> rating = h.Rows("SELECT * FROM RATINGS WHERE LevelCreator = 'bob'").Single();
 			Assert.Equal(new object[] { "Bob Level", "carol", 4L, "Yes", "Nice one" }, new[] { rating["LevelName"], rating["Player"], rating["Rating"], rating["LIKE"], rating["Comment"] });
@@ -239,9 +221,9 @@ public class Jobs10To16Tests
 			Assert.Equal(3, (int)Doc(h, "USERS", "UserCreatorID", "bob")["NumberOfFollowers"]);
 
 			string again = h.Run(PlayBob + "; show; click FollowButton; show");
-			Assert.Contains("Text text=\"UnFollow\"", Shows(again)[0]);
-			Assert.Contains("LikeCount text=\"1\"", Shows(again)[0]);
-			Assert.Contains("Text text=\"Follow\"", Shows(again)[1]);
+			Assert.Contains("Text text=\"UnFollow\"", Host.Shows(again)[0]);
+			Assert.Contains("LikeCount text=\"1\"", Host.Shows(again)[0]);
+			Assert.Contains("Text text=\"Follow\"", Host.Shows(again)[1]);
 			Assert.Empty(h.Rows("SELECT * FROM FOLLOWING"));
 			Assert.Empty(h.Docs("FOLLOWERS"));
 			Assert.Equal(2, (int)Doc(h, "USERS", "UserCreatorID", "bob")["NumberOfFollowers"]);
@@ -286,14 +268,14 @@ public class Jobs10To16Tests
 			h.SignUp("carol", "pw");
 			string nuBee = h.Run("call LevelsDisplayController.OnShowLevels; click LevelButton 1; wait 1.6; show; " + Hit3 + "; wait 3.5");
 			// The finger demo slides along Nu Bee's solution, through (0, 0.5) at -30 degrees.
-			Match finger = Regex.Match(Shows(nuBee)[0], @"Finger sprite=Finger at \((-?[\d.]+), (-?[\d.]+), -1\.00\)");
-			Assert.True(finger.Success, Shows(nuBee)[0]);
+			Match finger = Regex.Match(Host.Shows(nuBee)[0], @"Finger sprite=Finger at \((-?[\d.]+), (-?[\d.]+), -1\.00\)");
+			Assert.True(finger.Success, Host.Shows(nuBee)[0]);
 			double x = double.Parse(finger.Groups[1].Value, CultureInfo.InvariantCulture), y = double.Parse(finger.Groups[2].Value, CultureInfo.InvariantCulture);
 			Assert.InRange(x, -1.09, 1.09);
 			Assert.Equal(0.5 - x * Math.Tan(Math.PI / 6), y, 1);
 
 			string easy = h.Run("call LevelsDisplayController.OnShowLevels; click LevelButton 2; wait 14; show; wait 1.5; show; click HintButton; show; click HintButton; show");
-			List<string> shows = Shows(easy);
+			List<string> shows = Host.Shows(easy);
 			Assert.DoesNotContain("HintButton", shows[0]);
 			Assert.DoesNotContain("Finger", shows[0]);
 			Assert.Contains("HintButton [button]", shows[1]);
@@ -316,7 +298,7 @@ public class Jobs10To16Tests
 			string output = h.Run("call LevelsDisplayController.OnCreateNewLevel; call EditorController.b1; call EditorController.b3; call EditorController.Reset; show; " + Pieces
 				+ "call EditorController.b1; call EditorController.b2; call EditorController.b4; call EditorController.b5; call EditorController.b6; call EditorController.b7; "
 				+ "call EditorController.b8; enter Bin WhiteBox(Clone); show; " + Save("My Level"));
-			List<string> shows = Shows(output);
+			List<string> shows = Host.Shows(output);
 			// Reset reloads the editor empty.
 			Assert.Equal(2, Count(output, "[scene] Editor"));
 			Assert.DoesNotContain("(Clone)", shows[0]);
@@ -350,7 +332,7 @@ public class Jobs10To16Tests
 			string output = h.Run("call LevelsDisplayController.OnCreateNewLevel; call EditorController.b1; call EditorController.b2; call EditorController.GetLevelName; show; "
 				+ "call EditorController.OnContinue; show; type EditorController.givenLevelName My Level; call EditorController.OnContinue; show; "
 				+ "type EditorController.givenLevelName Nu Bee; call EditorController.OnContinue");
-			List<string> shows = Shows(output);
+			List<string> shows = Host.Shows(output);
 			Assert.Contains("GetLevelNameScreen", shows[0]);
 			Assert.Contains("Message text=\"Please give your level a Name\"", shows[1]);
 			Assert.Contains("Message text=\"You already have a level named My Level\\n use a different name\"", shows[2]);
@@ -369,8 +351,8 @@ public class Jobs10To16Tests
 			SixPlayed(h);
 			string output = h.Run("call LevelsDisplayController.OnCreateNewLevel; call EditorController.b3; touch began 240 427; touch moved 240 427 began 240 527; "
 				+ "touch moved 240 427 moved 240 577; touch moved 240 427 moved 240 627; touch moved 240 427 moved 240 677; touch ended 240 427 ended 240 677; show");
-			Match scale = Regex.Match(Shows(output)[0], @"Arrow\(Clone\) .* turned 90 scale \(([\d.]+),");
-			Assert.True(scale.Success, Shows(output)[0]);
+			Match scale = Regex.Match(Host.Shows(output)[0], @"Arrow\(Clone\) .* turned 90 scale \(([\d.]+),");
+			Assert.True(scale.Success, Host.Shows(output)[0]);
 			Assert.True(double.Parse(scale.Groups[1].Value, CultureInfo.InvariantCulture) > 1, "spreading the fingers shrank the arrow to scale " + scale.Groups[1].Value);
 		}
 	}
@@ -382,9 +364,9 @@ public class Jobs10To16Tests
 		{
 			SixPlayed(h);
 			string output = h.Run(NewLevel("My Level") + "click EditButton; show; call EditorController.Reset; show");
-			Assert.Contains("Arrow(Clone)", Shows(output)[0]);
+			Assert.Contains("Arrow(Clone)", Host.Shows(output)[0]);
 			Assert.Empty(h.Rows("SELECT * FROM LEVEL_DETAILS WHERE Creator = 'carol'"));
-			Assert.DoesNotContain("(Clone)", Shows(output)[1]);
+			Assert.DoesNotContain("(Clone)", Host.Shows(output)[1]);
 		}
 	}
 
@@ -398,7 +380,7 @@ public class Jobs10To16Tests
 			SixPlayed(h);
 			// Two lines before the third hit are recorded; one drawn after it is not.
 			string output = h.Run(NewLevel("My Level") + "wait 1.2; show; " + DrawLine + "; mouse down 100 100; mouse up 100 300; " + Hit3 + "; wait 2.5; mouse down 400 100; mouse up 400 300; show");
-			List<string> shows = Shows(output);
+			List<string> shows = Host.Shows(output);
 			Assert.Contains("Ball(Clone) sprite=Ball at (-0.40, 2.73, 0.00)", shows[0]);
 			Assert.DoesNotContain("SubmitButton", shows[0]);
 			Assert.Contains("SubmitButton [button]", shows[1]);
@@ -412,8 +394,8 @@ public class Jobs10To16Tests
 			Assert.Equal(new[] { -1.4, -2.27, 90, 2 }, new[] { "PositionX", "PositionY", "RotationZ", "ScaleX" }.Select(c => Math.Round(D(lines[1][c]), 3)));
 
 			string back = h.Run(EditMine + "call EditorController.GetLevelName; wait 1.2; " + DrawLine + "; click EditButton; show");
-			Assert.Contains("[scene] Editor", After(back, "> click EditButton"));
-			Assert.Contains("Arrow(Clone) sprite=Arrow at (0.00, 0.00, 0.00) turned 90", Shows(back)[0]);
+			Assert.Contains("[scene] Editor", Host.After(back, "> click EditButton"));
+			Assert.Contains("Arrow(Clone) sprite=Arrow at (0.00, 0.00, 0.00) turned 90", Host.Shows(back)[0]);
 			Assert.Empty(h.Rows("SELECT * FROM LEVEL_DETAILS WHERE Creator = 'carol' AND Object_Name = 'Line'"));
 		}
 	}
@@ -425,8 +407,8 @@ public class Jobs10To16Tests
 		{
 			SixPlayed(h);
 			string output = h.Run(NewLevel("My Level") + "wait 1.2; " + Hit3 + "; wait 2.5; show");
-			Assert.Contains("ZeroSolutionPanel", Shows(output)[0]);
-			Assert.DoesNotContain("SubmitButton", Shows(output)[0]);
+			Assert.Contains("ZeroSolutionPanel", Host.Shows(output)[0]);
+			Assert.DoesNotContain("SubmitButton", Host.Shows(output)[0]);
 		}
 	}
 
@@ -446,7 +428,7 @@ public class Jobs10To16Tests
 		using (Host h = new Host())
 		{
 			string output = SubmitMyLevel(h);
-			Assert.Contains("[scene] MainMenu", After(output, "> click SubmitButton"));
+			Assert.Contains("[scene] MainMenu", Host.After(output, "> click SubmitButton"));
 			Assert.Equal("Complete", One(h, "SELECT Status FROM LEVELS WHERE Creator = 'carol'"));
 			JsonNode doc = Doc(h, "LEVELS", "Creator", "carol");
 			Assert.Equal(new[] { "My Level", "carolLevelNameMy Level", "Complete", "User" }, new[] { (string)doc["Name"], (string)doc["TableKey"], (string)doc["Status"], (string)doc["Type"] });
@@ -454,7 +436,7 @@ public class Jobs10To16Tests
 			Assert.Equal(1, (int)Doc(h, "USERS", "UserCreatorID", "carol")["NumberOfLevels"]);
 			// Sending it again is refused by the store, as the level is no longer in progress.
 			string again = h.Run("call SaveLevelController.SubmitLevel; show");
-			Assert.Contains("Message text=\"Oops Something went wrong. Check Connection!\"", Shows(again)[0]);
+			Assert.Contains("Message text=\"Oops Something went wrong. Check Connection!\"", Host.Shows(again)[0]);
 			Assert.Single(h.Docs("LEVELS"));
 		}
 	}
@@ -480,11 +462,11 @@ public class Jobs10To16Tests
 		{
 			string output = SubmitMyLevel(h);
 			const string turned = "Arrow(Clone) sprite=Arrow at (0.00, 0.00, 0.00) turned 90";
-			Assert.Contains(turned, Shows(output)[0]);
-			Assert.Contains(turned, Shows(output)[1]);
+			Assert.Contains(turned, Host.Shows(output)[0]);
+			Assert.Contains(turned, Host.Shows(output)[1]);
 			Assert.Equal(90, (double)Doc(h, "LEVELS", "Creator", "carol")["Objects"].AsArray().Single(o => (string)o["ObjectName"] == "Arrow")["RotationZ"], 2);
 			string play = h.Run("call LevelsDisplayController.OnLevelSelectedToPlay carol \"My Level\" carol #FFB06AFF; wait 15.5; show; click HintButton; show; click Yes; show; click EditButton; show");
-			List<string> shows = Shows(play);
+			List<string> shows = Host.Shows(play);
 			Assert.Contains(turned, shows[0]);
 			// Over five levels played, the hint asks for a rewarded ad first; then the recorded line is drawn where it was drawn.
 			Assert.Contains("WatchAdConfirmationPanel", shows[1]);

@@ -23,12 +23,6 @@ public class Jobs1To9Tests
 		return "type CreateProfileController.nameField " + name + "; type CreateProfileController.passwordField " + password + "; call CreateProfileController.OnCreateUser; wait 1; ";
 	}
 
-	/// <summary>What each `show` printed, in order.</summary>
-	static List<string> Shows(string output)
-	{
-		return output.Split("\n> show").Skip(1).Select(b => b.IndexOf("\n> ") < 0 ? b : b.Substring(0, b.IndexOf("\n> "))).ToList();
-	}
-
 	static List<string> Names(string show)
 	{
 		return Regex.Matches(show, "LevelName text=\"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
@@ -165,7 +159,7 @@ public class Jobs1To9Tests
 			File.WriteAllText(doc, File.ReadAllText(doc).Replace("\"NumberOfFollowers\":0", "\"NumberOfFollowers\":7"));
 			// The menu shows the count kept in USERINFO; the store's answer is kept for the next opening.
 			h.Run("wait 0.2");
-			List<string> shows = Shows(h.Run("show; click SettingButton; show; click SoundButton; show; click BackButton; show"));
+			List<string> shows = Host.Shows(h.Run("show; click SettingButton; show; click SoundButton; show; click BackButton; show"));
 			Assert.Contains("FollowerCount text=\"7\"", shows[0]);
 			Assert.Contains("SoundButton sprite=SoundOn", shows[1]);
 			Assert.DoesNotContain("MainMenuPanel", shows[1]);
@@ -174,7 +168,7 @@ public class Jobs1To9Tests
 			Assert.Contains("MainMenuPanel", shows[3]);
 			// Kept: after a restart music and button sounds stay off until the button turns them on.
 			string output = h.Run("click SettingButton; show; click SoundButton; show");
-			shows = Shows(output);
+			shows = Host.Shows(output);
 			Assert.Contains("SoundButton sprite=SoundOff", shows[0]);
 			Assert.Contains("SoundManager1 audio=stopped", shows[0]);
 			Assert.DoesNotContain("[sound] BtnSound", output.Substring(0, output.IndexOf("> click SoundButton")));
@@ -190,7 +184,7 @@ public class Jobs1To9Tests
 		{
 			h.SignUp("alice", "pw");
 			h.Sql("UPDATE LEVELS SET RankAll = 9 WHERE Name = 'Nu Bee'");
-			List<string> shows = Shows(h.Run(Levels + "show; click Lock 1; show"));
+			List<string> shows = Host.Shows(h.Run(Levels + "show; click Lock 1; show"));
 			Assert.Equal(new[] { "Easy Peasey Play", "Piece Of Cake Play locked", "Windy Play locked", "Tele - Pot Play locked", "Fence Play locked", "Top Down Play locked", "Nu Bee Play locked" }, Tiles(shows[0]));
 			Assert.Contains("Message text=\"Play 5 Basic Levels to Unlock\"", shows[1]);
 		}
@@ -204,7 +198,7 @@ public class Jobs1To9Tests
 			SeedTrending(h);
 			h.SignUp("alice", "pw");
 			string output = h.Run(Levels + "click TrendingButton; show; " + Drag + Drag);
-			List<string> shows = Shows(output);
+			List<string> shows = Host.Shows(output);
 			Assert.Equal(U(12, 11, 10, 9, 8, 7, 6, 5, 4, 3), Names(shows[0]));
 			Assert.Equal(U(12, 11, 10, 9, 8, 7, 6, 5, 4, 3, 2, 1), Names(shows[1]));
 			// Past the last page the store has no data (2608): the list stays, without the connection message.
@@ -226,7 +220,7 @@ public class Jobs1To9Tests
 				+ "INSERT INTO FRIENDS VALUES ('Fran', 'f1', ''); INSERT INTO FOLLOWING VALUES ('Zed Z', 'zed', ''); "
 				+ "INSERT INTO USERINFO VALUES ('S1', 's1', '', 0, 0, 'Y'), ('S2', 's2', '', 0, 0, 'Y'), ('S3', 's3', '', 0, 0, 'Y')");
 			string output = h.Run(Levels + "click CircleButton; show; click CircleFriends; show; click CircleFollowing; show; click CircleMy; click LevelButton 1; wait 0.5");
-			List<string> shows = Shows(output);
+			List<string> shows = Host.Shows(output);
 			// Locked as community levels are under six levels played; a submitted level has no button.
 			Assert.Equal(new[] { "Done locked", "Draft Edit locked" }, Tiles(shows[0]));
 			Assert.Contains("InviteButton [button]", shows[1]);
@@ -248,7 +242,7 @@ public class Jobs1To9Tests
 				h.Put("LEVELS", "{\"Name\":\"Z" + i + "\",\"Creator\":\"zed\",\"DisplayName\":\"Zed Z\",\"Played\":\"No\",\"Type\":\"User\",\"Status\":\"Complete\",\"UserLevelNumber\":" + i + ",\"Objects\":[{\"ObjectName\":\"Target\",\"ObjectType\":\"Target\",\"PositionX\":1}]}");
 			h.Put("RATINGS", "{\"TableKey\":\"zedLevelNameZ1\",\"LevelCreator\":\"zed\",\"LevelName\":\"Z1\",\"Player\":\"pat\",\"Rating\":4,\"Like\":\"Yes\",\"Comment\":\"nice\",\"DateTime\":\"20240101000000\"}");
 			h.Sql("INSERT INTO FRIENDS VALUES ('Zed', 'zed', '')");
-			string show = Shows(h.Run(Levels + "click CircleButton; click CircleFriends; click InfoButton; show"))[0];
+			string show = Host.Shows(h.Run(Levels + "click CircleButton; click CircleFriends; click InfoButton; show"))[0];
 			string page = show.Substring(show.IndexOf("StatusPanel"));
 			Assert.Contains("UserDisplayName text=\"Zed Z\"", page);
 			Assert.Contains("NumberOfFollowers text=\"5\"", page);
@@ -267,7 +261,7 @@ public class Jobs1To9Tests
 	{
 		using (Host h = new Host())
 		{
-			List<string> shows = Shows(h.Run(SignIn("", "pw") + "show; " + SignIn("carol", "") + "show"));
+			List<string> shows = Host.Shows(h.Run(SignIn("", "pw") + "show; " + SignIn("carol", "") + "show"));
 			Assert.Contains("Message text=\"Enter name\"", shows[0]);
 			Assert.Contains("Message text=\"Enter Password\"", shows[1]);
 			string offline = h.Run(SignIn("carol", "pw") + "show", "GAME_NETWORK", "none");
@@ -283,13 +277,13 @@ public class Jobs1To9Tests
 		using (Host h = new Host())
 		{
 			h.SignUp("alice", "pw");
-			List<string> shows = Shows(h.Run(Levels + "click LevelButton 1; " + Play + "show; click LevelButton 6; " + Play + "click OK; show"));
+			List<string> shows = Host.Shows(h.Run(Levels + "click LevelButton 1; " + Play + "show; click LevelButton 6; " + Play + "click OK; show"));
 			Assert.Equal(new[] { "Nu Bee Play", "Easy Peasey Play", "Piece Of Cake Play locked", "Windy Play locked", "Tele - Pot Play locked", "Fence Play locked", "Top Down Play locked" }, Tiles(shows[0]));
 			// Fence makes six played: all open, and show-played turns off, hiding the played Nu Bee.
 			string[] open = { "Easy Peasey Play", "Piece Of Cake Play", "Windy Play", "Tele - Pot Play", "Fence Play", "Top Down Play" };
 			Assert.Contains("ShowPlayed toggle=off", shows[1]);
 			Assert.Equal(open, Tiles(shows[1]));
-			shows = Shows(h.Run(Levels + "show"));
+			shows = Host.Shows(h.Run(Levels + "show"));
 			Assert.Contains("ShowPlayed toggle=off", shows[0]);
 			Assert.Equal(open, Tiles(shows[0]));
 		}
@@ -307,7 +301,7 @@ public class Jobs1To9Tests
 			SeedTrending(h);
 			h.SignUp("alice", "pw");
 			string output = h.Run(Levels + "click Trending7Days; click TrendingAllTime; click TrendingButton; show; " + Drag + Drag + "click Trending7Days; show; " + Drag + Drag);
-			List<string> shows = Shows(output);
+			List<string> shows = Host.Shows(output);
 			Assert.Equal(U(1, 2, 3, 4, 5, 6, 7, 8, 9, 10), Names(shows[0]));
 			Assert.Equal(U(1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12), Names(shows[1]));
 			Assert.Equal(Names(shows[1]), Names(shows[2]));
@@ -326,7 +320,7 @@ public class Jobs1To9Tests
 			h.SignUp("alice", "pw");
 			h.Sql("INSERT INTO LEVELS (Name, Creator, DisplayName, Played, Ratings, Type, Status, Rank1, Rank7, RankAll) VALUES "
 				+ string.Join(", ", Enumerable.Range(1, 25).Select(i => "('L" + i + "', 'zed', 'Zed', 'No', 3, 'User', 'Complete', " + i + ", " + i + ", " + i + ")")));
-			List<string> shows = Shows(h.Run(Levels + "click TrendingNew; click Trending7Days; click TrendingAllTime; click TrendingButton; show; " + Drag
+			List<string> shows = Host.Shows(h.Run(Levels + "click TrendingNew; click Trending7Days; click TrendingAllTime; click TrendingButton; show; " + Drag
 				+ "click Trending7Days; show; " + Drag + "click TrendingNew; show; " + Drag));
 			for (int tab = 0; tab < 3; tab++)
 			{
@@ -345,8 +339,8 @@ public class Jobs1To9Tests
 			h.SignUp("alice", "pw");
 			h.Run("click SettingButton; click SoundButton");
 			File.WriteAllText(Path.Combine(h.Data, "progress.dat"), new string('x', 3000));
-			List<string> shows = Shows(h.Run("show; " + SignIn("bob", "pw") + "show"));
-			Assert.StartsWith("\nscene JoinScene", shows[0]);
+			List<string> shows = Host.Shows(h.Run("show; " + SignIn("bob", "pw") + "show"));
+			Assert.StartsWith("scene JoinScene", shows[0]);
 			Assert.Contains("SoundManager1 audio=playing", shows[1]);
 			Assert.Contains("[scene] MainMenu", h.Run(""));
 			WriteProgress(h, new Dictionary<string, string> { { "loggedInUser", "bob" } });

@@ -1,7 +1,7 @@
 // Stand-in for the SQLite plug-in's SqliteDatabase script, handing on to Microsoft.Data.Sqlite.
 // The file is opened, or created, under Application.persistentDataPath; each call opens its own
 // connection (no pooling, so a deleted or replaced file is seen at once).
-// ExecuteQuery returns the game's DataTable (src/B1Controller.cs): Columns in the order and with
+// ExecuteQuery returns the game's DataTable (src/EditorController.cs): Columns in the order and with
 // the names the query gives them, one DataRow per row; INTEGER as int (long when it does not fit),
 // REAL as double, TEXT as string, BLOB as byte[], NULL as null.
 // Parameters: args[i] binds to the parameter named @p<i> in the SQL, e.g.
@@ -26,8 +26,6 @@ public class SqliteDatabase
 		try
 		{
 			string path = Path.Combine(UnityEngine.Application.persistentDataPath, fileName);
-			string folder = Path.GetDirectoryName(Path.GetFullPath(path));
-			Directory.CreateDirectory(folder);
 			connectionString = new Sqlite.SqliteConnectionStringBuilder
 			{
 				DataSource = path,
@@ -41,11 +39,6 @@ public class SqliteDatabase
 		{
 			throw new SqliteException("Could not open database " + fileName + ": " + e.Message, e);
 		}
-	}
-
-	public DataTable ExecuteQuery(string sql)
-	{
-		return ExecuteQuery(sql, new object[0]);
 	}
 
 	public DataTable ExecuteQuery(string sql, params object[] args)
@@ -73,11 +66,6 @@ public class SqliteDatabase
 		{
 			throw new SqliteException(e.Message, e);
 		}
-	}
-
-	public void ExecuteNonQuery(string sql)
-	{
-		ExecuteNonQuery(sql, new object[0]);
 	}
 
 	public void ExecuteNonQuery(string sql, params object[] args)

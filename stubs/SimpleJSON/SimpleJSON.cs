@@ -53,27 +53,6 @@ namespace SimpleJSON
 			}
 		}
 
-		public double AsDouble
-		{
-			get
-			{
-				double number;
-				return TryNumber(out number) ? number : 0.0;
-			}
-		}
-
-		public bool AsBool
-		{
-			get
-			{
-				bool flag;
-				if (bool.TryParse(Value, out flag))
-					return flag;
-				double number;
-				return TryNumber(out number) && number != 0;
-			}
-		}
-
 		bool TryNumber(out double number)
 		{
 			return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out number);

@@ -16,9 +16,6 @@ namespace Soomla.Profile
 		public Provider Provider;
 		public string ProfileId;
 		public string Username;
-		public string FirstName;
-		public string LastName;
-		public string AvatarLink;
 	}
 
 	public static class ProfileEvents
@@ -113,15 +110,11 @@ namespace Soomla.Profile
 			if (!IsLoggedIn(provider))
 				return null;
 			FacebookProfile account = FacebookAccounts.Current;
-			int space = account.Name.IndexOf(' ');
 			return new UserProfile
 			{
 				Provider = Provider.FACEBOOK,
 				ProfileId = account.Id,
-				Username = account.Name,
-				FirstName = space < 0 ? account.Name : account.Name.Substring(0, space),
-				LastName = space < 0 ? "" : account.Name.Substring(space + 1),
-				AvatarLink = account.Picture
+				Username = account.Name
 			};
 		}
 	}

@@ -47,14 +47,11 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return ints.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { ints[key] = value; }
-		public static bool HasKey(string key) { return ints.ContainsKey(key); }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Out.WriteLine("[log] " + message); }
-		public static void LogWarning(object message) { Engine.Out.WriteLine("[warning] " + message); }
-		public static void LogError(object message) { Engine.Out.WriteLine("[error] " + message); }
 		public static void LogException(Exception e) { Engine.LogException(e); }
 	}
 

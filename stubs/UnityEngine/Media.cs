@@ -59,14 +59,12 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public string lastPlayed;
-		public void Play(string stateName) { lastPlayed = stateName; }
+		public void Play(string stateName) { }
 	}
 
 	public class Animation : Behaviour
 	{
-		public int timesPlayed;
-		public bool Play() { timesPlayed++; return true; }
+		public bool Play() { return true; }
 	}
 
 	public class Renderer : Component

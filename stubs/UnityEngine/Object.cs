@@ -53,7 +53,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation, null); }
 
 		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
-		public static T FindObjectOfType<T>() where T : Object { T[] all = FindObjectsOfType<T>(); return all.Length > 0 ? all[0] : null; }
 		/// <summary>The array's element type is the type asked for, so `as GameObject[]` works.</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -163,12 +162,6 @@ namespace UnityEngine
 			foreach (Component c in ComponentsInChildren(typeof(T), includeInactive)) return (T)(object)c;
 			return default(T);
 		}
-		public T[] GetComponentsInChildren<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in ComponentsInChildren(typeof(T), false)) list.Add((T)(object)c);
-			return list.ToArray();
-		}
 		internal IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy) yield break;
@@ -196,7 +189,6 @@ namespace UnityEngine
 				if (go.activeInHierarchy && go.tag == tag) list.Add(go);
 			return list.ToArray();
 		}
-		public bool CompareTag(string t) { return tag == t; }
 	}
 
 	public class Component : Object
@@ -212,8 +204,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-		public bool CompareTag(string t) { return owner.tag == t; }
 	}
 
 	public class Behaviour : Component
@@ -231,7 +221,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		public static void print(object message) { Debug.Log(message); }
 	}

@@ -64,6 +64,5 @@ namespace UnityEngine
 			}
 			return new RaycastHit2D();
 		}
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, Mathf.Infinity, -1); }
 	}
 }

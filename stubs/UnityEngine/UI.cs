@@ -16,10 +16,8 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in new List<UnityAction>(listeners)) a(); }
-		public int listenerCount { get { return listeners.Count; } }
 		internal override UnityEventBase Copy()
 		{
 			UnityEvent e = (UnityEvent)MemberwiseClone();
@@ -56,7 +54,6 @@ namespace UnityEngine.UI
 
 	public class Selectable : Behaviour
 	{
-		public bool interactable = true;
 		public Image image { get { return GetComponent<Image>(); } set { } }
 		public void Select() { }
 	}
