@@ -48,7 +48,7 @@ public static class Program
 			case "call": Call(words[1], words.Skip(2).ToList()); break;
 			case "type": TypeInto(words[1], line.Length > IndexAfter(line, 2) ? line.Substring(IndexAfter(line, 2)) : string.Empty); break;
 			case "click": Click(words[1], words.Count > 2 ? int.Parse(words[2]) : 1); break;
-			case "mouse": Input.EngineMouse(words[1], F(words[2]), F(words[3])); break;
+			case "mouse": Input.EngineMouse(words[1], F(words[2]), F(words[3]), words.Count > 4 ? int.Parse(words[4]) : 0); break;
 			case "touch":
 				for (int i = 1; i + 2 < words.Count; i += 3)
 					Input.EngineTouch((TouchPhase)Enum.Parse(typeof(TouchPhase), words[i], true), F(words[i + 1]), F(words[i + 2]));

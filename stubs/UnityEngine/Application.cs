@@ -69,24 +69,24 @@ namespace UnityEngine
 	public static class Input
 	{
 		static Vector3 mouse;
-		static bool held, down, up;
+		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
 		static readonly List<Touch> touches = new List<Touch>();
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get { return mouse; } }
-		public static bool GetMouseButton(int button) { return button == 0 && held; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
+		public static bool GetMouseButton(int button) { return held[button]; }
+		public static bool GetMouseButtonDown(int button) { return down[button]; }
+		public static bool GetMouseButtonUp(int button) { return up[button]; }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 
-		/// <summary>Host: the mouse for the next frame ("down", "drag" or "up").</summary>
-		public static void EngineMouse(string phase, float x, float y)
+		/// <summary>Host: the mouse for the next frame ("down", "drag" or "up"), with button 0 (left), 1 (right) or 2 (middle).</summary>
+		public static void EngineMouse(string phase, float x, float y, int button = 0)
 		{
 			mouse = new Vector3(x, y, 0);
-			if (phase == "down") { held = true; down = true; }
-			if (phase == "up") { held = false; up = true; }
+			if (phase == "down") { held[button] = true; down[button] = true; }
+			if (phase == "up") { held[button] = false; up[button] = true; }
 		}
 		/// <summary>Host: one finger more for the next frame.</summary>
 		public static void EngineTouch(TouchPhase phase, float x, float y)
@@ -98,8 +98,8 @@ namespace UnityEngine
 
 		internal static void EndFrame()
 		{
-			down = false;
-			up = false;
+			Array.Clear(down);
+			Array.Clear(up);
 			touches.Clear();
 			keys.Clear();
 		}
