@@ -358,7 +358,7 @@ public class EditorController : MonoBehaviour
         {
             // Counts this user's levels that already use the name. The Records alias is read
             // below.
-            string stm = "SELECT count(*) Records FROM LEVELS WHERE NAME = '" + SqlText.Escape(givenLevelName.text) + "' and Creator = '"+SqlText.Escape(PlayerData.GetInstance().LoggedInUser)+"'";
+            string stm = "SELECT count(*) Records FROM LEVELS WHERE NAME = '" + SqlText.Escape(givenLevelName.text) + "' and Creator = '"+SqlText.Escape(PlayerData.GetInstance().FbID==string.Empty ? PlayerData.GetInstance().LoggedInUser : PlayerData.GetInstance().FbID)+"'";
             DataTable dt = sqlDB.ExecuteQuery(stm);
 
             foreach (DataRow row in dt.Rows)

@@ -431,7 +431,7 @@ public class LevelsDisplayController: MonoBehaviour {
 	/// connection sqlDB currently holds.
 	/// </summary>
 	private void CountMyLevels () {
-		string query = "select Count(*) as MyLevels from Levels where creator='" + EscapeSql (PlayerData.GetInstance ().LoggedInUser) + "'";
+		string query = "select Count(*) as MyLevels from Levels where creator='" + EscapeSql (PlayerData.GetInstance ().FbID != string.Empty ? PlayerData.GetInstance ().FbID : PlayerData.GetInstance ().LoggedInUser) + "'";
 		try {
 			DataTable dt = sqlDB.ExecuteQuery (query);
 			if (dt.Rows.Count > 0) {

@@ -24,13 +24,14 @@ public class Jobs10To16Tests
 	}
 
 	/// <summary>
-	/// Signs up carol and plays the six tutorial levels in order, 1-4 in a first launch (then the
-	/// extra commands; the first level's complete panel is shown) and 5 (after the review prompt) and
-	/// Fence (ending on the unlocked message) in a second.
+	/// Signs up carol (or signs in with Facebook) and plays the six tutorial levels in order, 1-4 in a
+	/// first launch (then the extra commands; the first level's complete panel is shown) and 5 (after
+	/// the review prompt) and Fence (ending on the unlocked message) in a second.
 	/// </summary>
-	static string[] SixPlayed(Host h, string afterFour = "")
+	static string[] SixPlayed(Host h, string afterFour = "", bool facebook = false)
 	{
-		h.SignUp("carol", "pw");
+		if (facebook) Assert.Contains("[scene] MainMenu", h.Run("click FacebookButton; wait 1"));
+		else h.SignUp("carol", "pw");
 		string first = h.Run("call LevelsDisplayController.OnShowLevels; click LevelButton 1; wait 1.2; " + Hit3 + "; wait 2.3; show; wait 1.2; "
 			+ Basic(2) + Basic(3) + Basic(4) + afterFour);
 		string second = h.Run("call LevelsDisplayController.OnShowLevels; click LevelButton 5; show; call LevelsDisplayController.OnRateLater; wait 1.2; "
@@ -340,6 +341,20 @@ public class Jobs10To16Tests
 			// A name another creator (the studio) uses is fine.
 			Assert.Equal(1, Count(output, "[scene] EditPlay"));
 			Assert.Equal(2L, One(h, "SELECT count(*) FROM LEVEL_DETAILS WHERE Creator = 'carol' AND Name = 'Nu Bee'"));
+		}
+	}
+
+	[Fact]
+	public void AFacebookPlayersLevelsAreCountedAndTheirNamesCheckedUnderTheFacebookId()
+	{
+		using (Host h = new Host())
+		{
+			SixPlayed(h, facebook: true);
+			h.Run(NewLevel("My Level"));
+			string output = h.Run("call LevelsDisplayController.OnCreateNewLevel; call EditorController.b1; " + Save("My Level") + "show");
+			Assert.Contains("Message text=\"You already have a level named My Level\\n use a different name\"", output);
+			Assert.DoesNotContain("[scene] EditPlay", output);
+			Assert.Contains("MyLevelsCount text=\"Mine\\n1\"", h.Run("call LevelsDisplayController.OnShowLevels; call LevelsDisplayController.showCircle; show"));
 		}
 	}
 
