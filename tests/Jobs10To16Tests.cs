@@ -429,12 +429,15 @@ public class Jobs10To16Tests
 
 	// ---- job 16: submit ----
 
-	/// <summary>Saves carol's new level, then in a later launch resumes it, solves it with one line and submits it.</summary>
-	static string SubmitMyLevel(Host h)
+	/// <summary>
+	/// Saves carol's new level, then in a later launch (with the given environment) resumes it, solves
+	/// it with one line and submits it.
+	/// </summary>
+	static string SubmitMyLevel(Host h, params string[] env)
 	{
 		SixPlayed(h);
 		h.Run(NewLevel("My Level"));
-		return h.Run(EditMine + "show; call EditorController.GetLevelName; wait 1.2; show; " + DrawLine + "; " + Hit3 + "; wait 2.5; click SubmitButton; show");
+		return h.Run(EditMine + "show; call EditorController.GetLevelName; wait 1.2; show; " + DrawLine + "; " + Hit3 + "; wait 2.5; click SubmitButton; show", env);
 	}
 
 	[Fact]
@@ -453,6 +456,19 @@ public class Jobs10To16Tests
 			string again = h.Run("call SaveLevelController.SubmitLevel; show");
 			Assert.Contains("Message text=\"Oops Something went wrong. Check Connection!\"", Host.Shows(again)[0]);
 			Assert.Single(h.Docs("LEVELS"));
+		}
+	}
+
+	[Fact]
+	public void SubmittingOfflineShowsTheFailureAndKeepsTheLevelInProgressAndOutOfTheStore()
+	{
+		using (Host h = new Host())
+		{
+			string submitted = Host.After(SubmitMyLevel(h, "GAME_NETWORK", "none"), "> click SubmitButton");
+			Assert.Contains("Message text=\"Oops Something went wrong. Check Connection!\"", submitted);
+			Assert.DoesNotContain("[scene] MainMenu", submitted);
+			Assert.Equal("In progress", One(h, "SELECT Status FROM LEVELS WHERE Creator = 'carol'"));
+			Assert.Empty(h.Docs("LEVELS"));
 		}
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for the App42 cloud SDK's entry points: the callback interface, the service builders,
-// its exception type and its console log. The services answer from a local document store.
+// its exception type and its console log. The services answer from a local document store, and fail
+// while the device is offline (GAME_NETWORK=none).
 using System;
 using com.shephertz.app42.paas.sdk.csharp.customcode;
 using com.shephertz.app42.paas.sdk.csharp.social;
@@ -71,5 +72,14 @@ namespace com.shephertz.app42.paas.sdk.csharp
 	{
 		public static void Success(App42CallBack cb, object response) { UnityEngine.Engine.Post(() => cb.OnSuccess(response)); }
 		public static void Failure(App42CallBack cb, Exception e) { UnityEngine.Engine.Post(() => cb.OnException(e)); }
+
+		/// <summary>While the device is offline a request fails as an unreachable server would (no HTTP or app code): true then.</summary>
+		public static bool Offline(App42CallBack cb)
+		{
+			if (UnityEngine.Application.internetReachability != UnityEngine.NetworkReachability.NotReachable)
+				return false;
+			Failure(cb, new App42Exception("Unreachable: the device is offline", 0, 0));
+			return true;
+		}
 	}
 }

@@ -14,6 +14,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
 
 		public void RunJavaCode(string name, JSONClass body, App42CallBack cb)
 		{
+			if (Reply.Offline(cb))
+				return;
 			JsonObject doc = body == null ? new JsonObject() : (JsonObject)JsonNode.Parse(body.ToString());
 			JSONClass answer;
 			switch (name)

@@ -68,6 +68,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.social
 	{
 		public void LinkUserFacebookAccount(string userName, string accessToken, App42CallBack cb)
 		{
+			if (Reply.Offline(cb))
+				return;
 			FacebookProfile account = FacebookAccounts.FindByToken(accessToken);
 			if (account == null)
 			{
@@ -83,6 +85,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.social
 		/// </summary>
 		public void GetFacebookFriendsFromAccessToken(string accessToken, App42CallBack cb)
 		{
+			if (Reply.Offline(cb))
+				return;
 			if (string.IsNullOrEmpty(accessToken))
 			{
 				Reply.Failure(cb, new App42Exception("Unauthorized: no Facebook access token", 401, 1401));

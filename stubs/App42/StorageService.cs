@@ -82,6 +82,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
 	{
 		public void FindDocumentsByQuery(string db, string collection, Query q, App42CallBack cb)
 		{
+			if (Reply.Offline(cb))
+				return;
 			Answer(db, collection, Find(db, collection, q), cb);
 		}
 
@@ -92,6 +94,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
 		public void FindDocsWithQueryPagingOrderBy(string db, string collection, Query q, int max, int offset,
 			string orderByKey, OrderByType type, App42CallBack cb)
 		{
+			if (Reply.Offline(cb))
+				return;
 			List<StoredDoc> found = Find(db, collection, q);
 			List<StoredDoc> withKey = found.Where(d => d.Json[orderByKey] != null).ToList();
 			List<StoredDoc> ordered = type == OrderByType.DESCENDING
@@ -103,6 +107,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
 
 		public void InsertJSONDocument(string db, string collection, string json, App42CallBack cb)
 		{
+			if (Reply.Offline(cb))
+				return;
 			JsonObject doc;
 			try
 			{

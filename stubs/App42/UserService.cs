@@ -25,6 +25,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
 		/// <summary>The email is not kept.</summary>
 		public void CreateUser(string userName, string password, string email, App42CallBack cb)
 		{
+			if (Reply.Offline(cb))
+				return;
 			if (DocumentStore.FindFirst(Db, Collection, "userName", userName) != null)
 			{
 				Reply.Failure(cb, new App42Exception("Bad Request: UserName '" + userName + "' already exists", 400, 2001));
@@ -37,6 +39,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
 
 		public void Authenticate(string userName, string password, App42CallBack cb)
 		{
+			if (Reply.Offline(cb))
+				return;
 			StoredDoc doc = DocumentStore.FindFirst(Db, Collection, "userName", userName);
 			if (doc == null)
 			{
