@@ -57,7 +57,7 @@ public class Controller : MonoBehaviour
         {
             Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // p1 == 0 means the piece tracks the pointer. A left click pins it and sets p1 to 1. A
-            // right click then releases it, so the next spawn no longer replaces it.
+            // right click then releases it; a spawn leaves a pinned piece where it is.
             if (p1 == 0)
                 g.transform.position = new Vector3(position.x, position.y, 0);
 
@@ -85,8 +85,9 @@ public class Controller : MonoBehaviour
         {
             // Destroys a piece that is still following the pointer, so only one unplaced piece
             // exists at a time.
-            Destroy(g);
+            if (p1 == 0) Destroy(g);
             g = (GameObject)Instantiate(pea, Vector3.zero, Quaternion.identity);
+            p1 = 0;
             c1++;
 
         }
@@ -96,8 +97,9 @@ public class Controller : MonoBehaviour
     {
         if (c2 < 1)
         {
-            Destroy(g);
+            if (p1 == 0) Destroy(g);
             g = (GameObject)Instantiate(target, Vector3.zero, Quaternion.identity);
+            p1 = 0;
             c2++;
 
         }
@@ -105,14 +107,16 @@ public class Controller : MonoBehaviour
 
     public void B3()
     {
-        Destroy(g);
+        if (p1 == 0) Destroy(g);
         g = (GameObject)Instantiate(Arrow, Vector3.zero, Quaternion.identity);
+        p1 = 0;
 
     }
 
     private void OnMouseDown()
     {
         print("Mouse drag");
+        if (g == null) return;
 
         // diff is the x part of a unit vector, so it lies between -1 and 1. The turn is at most
         // 200 degrees per second, and its direction follows the sign.

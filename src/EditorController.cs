@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using LitJson;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Editor controller. It spawns pieces from the buttons, moves, pinch-scales and rotates them by
@@ -93,8 +94,8 @@ public class EditorController : MonoBehaviour
         if (targetCount < 1)
         {
             g = (GameObject)Instantiate(target, Vector3.zero, Quaternion.identity);
-            // Records the prefab's scale for the pinch limits. g is cleared so the new piece is
-            // not dragged until it is touched.
+            // A pinch takes the touched piece's own scale when it begins. g is cleared so the new
+            // piece is not dragged until it is touched.
             initialScale = g.transform.localScale;
             g = null;
             targetCount++;
@@ -253,6 +254,8 @@ public class EditorController : MonoBehaviour
         if (Input.GetTouch(1).phase == TouchPhase.Began && state == State.move)
         {
             worldPointTouched = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+            initialScale = g.transform.localScale;
+            percentage = 1;
             state = State.scaleRotation;
         }
 
@@ -299,8 +302,7 @@ public class EditorController : MonoBehaviour
 
             g.transform.rotation = Quaternion.Euler(0, 0, rotationAngle);
 
-            // Scaling is uniform. initialScale comes from the last spawned piece, not necessarily
-            // from g.
+            // Scaling is uniform, from g's scale when the second finger came down.
             scaleX = initialScale.x * percentage;
             scaleY = initialScale.y * percentage;
             scaleZ = initialScale.z * percentage;
@@ -465,22 +467,22 @@ public class EditorController : MonoBehaviour
 
             for (int k=0;k<commands.Length;k++)
             {
-                // One row per piece. Floats are appended with ToString, so their text follows the
-                // current culture.
+                // One row per piece. Floats are written with the invariant culture, so a decimal
+                // comma never splits one value into two.
                 commands[k]="INSERT INTO LEVEL_DETAILS VALUES('"+SqlText.Escape(levelObjectList.levelName)+"','"+
                 SqlText.Escape(levelObjectList.creator)+"','"+
                 levelObjectList.levelObjects[k].ObjectName+"','"+
                 levelObjectList.levelObjects[k].levelObjectType+"',"+
-                levelObjectList.levelObjects[k].position.x+","+
-                levelObjectList.levelObjects[k].position.y+","+
-                levelObjectList.levelObjects[k].position.z+","+
-                levelObjectList.levelObjects[k].rotation.eulerAngles.x+","+
-                levelObjectList.levelObjects[k].rotation.eulerAngles.y+","+
-                levelObjectList.levelObjects[k].rotation.eulerAngles.z+","+
-                levelObjectList.levelObjects[k].rotation.w+","+
-                levelObjectList.levelObjects[k].scale.x+","+
-                levelObjectList.levelObjects[k].scale.y+","+
-                levelObjectList.levelObjects[k].scale.z+");";
+                levelObjectList.levelObjects[k].position.x.ToString(CultureInfo.InvariantCulture)+","+
+                levelObjectList.levelObjects[k].position.y.ToString(CultureInfo.InvariantCulture)+","+
+                levelObjectList.levelObjects[k].position.z.ToString(CultureInfo.InvariantCulture)+","+
+                levelObjectList.levelObjects[k].rotation.eulerAngles.x.ToString(CultureInfo.InvariantCulture)+","+
+                levelObjectList.levelObjects[k].rotation.eulerAngles.y.ToString(CultureInfo.InvariantCulture)+","+
+                levelObjectList.levelObjects[k].rotation.eulerAngles.z.ToString(CultureInfo.InvariantCulture)+","+
+                levelObjectList.levelObjects[k].rotation.w.ToString(CultureInfo.InvariantCulture)+","+
+                levelObjectList.levelObjects[k].scale.x.ToString(CultureInfo.InvariantCulture)+","+
+                levelObjectList.levelObjects[k].scale.y.ToString(CultureInfo.InvariantCulture)+","+
+                levelObjectList.levelObjects[k].scale.z.ToString(CultureInfo.InvariantCulture)+");";
 
                 sqlDB.ExecuteNonQuery(commands[k]);
                 

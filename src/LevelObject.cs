@@ -57,9 +57,7 @@ public class LevelObject : MonoBehaviour {
 		}
 		else if(GetComponent<WhiteBoxScript>() ) {
 			levelObjectData.ObjectName = "WhiteBox";
-			// WhiteBox is recorded with the arrow type rather than whitebox, so code that reads
-			// the type treats it as an arrow.
-			levelObjectData.levelObjectType = LevelObjectData.LevelObjectType.arrow;
+			levelObjectData.levelObjectType = LevelObjectData.LevelObjectType.whitebox;
 		}
 		else if(GetComponent<BlackRectScript>() ) {
 			levelObjectData.ObjectName = "BlackRect";

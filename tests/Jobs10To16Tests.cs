@@ -298,7 +298,7 @@ public class Jobs10To16Tests
 			SixPlayed(h);
 			string output = h.Run("call LevelsDisplayController.OnCreateNewLevel; call EditorController.b1; call EditorController.b3; call EditorController.Reset; show; " + Pieces
 				+ "call EditorController.b1; call EditorController.b2; call EditorController.b4; call EditorController.b5; call EditorController.b6; call EditorController.b7; "
-				+ "call EditorController.b8; enter Bin WhiteBox(Clone); show; " + Save("My Level"));
+				+ "call EditorController.b8; enter Bin WhiteBox(Clone); show; call EditorController.b8; " + Save("My Level"));
 			List<string> shows = Host.Shows(output);
 			// Reset reloads the editor empty.
 			Assert.Equal(2, Count(output, "[scene] Editor"));
@@ -316,7 +316,8 @@ public class Jobs10To16Tests
 			Dictionary<string, object> level = h.Rows("SELECT * FROM LEVELS WHERE Creator = 'carol'").Single();
 			Assert.Equal(new object[] { "My Level", "carol", "User", "In progress", 1L }, new[] { level["Name"], level["DisplayName"], level["Type"], level["Status"], level["UserLevelNumber"] });
 			Dictionary<string, Dictionary<string, object>> pieces = h.Rows("SELECT * FROM LEVEL_DETAILS WHERE Creator = 'carol' AND Name = 'My Level'").ToDictionary(r => (string)r["Object_Name"]);
-			Assert.Equal(new[] { "Arrow", "BirdCircle", "BirdLine", "BlackBox", "Brain", "Target", "Teleport_1_IN", "Teleport_1_OUT" }, pieces.Keys.OrderBy(k => k, StringComparer.Ordinal));
+			Assert.Equal(new[] { "Arrow", "BirdCircle", "BirdLine", "BlackBox", "Brain", "Target", "Teleport_1_IN", "Teleport_1_OUT", "WhiteBox" }, pieces.Keys.OrderBy(k => k, StringComparer.Ordinal));
+			Assert.Equal("whitebox", pieces["WhiteBox"]["Object_Type"]);
 			Assert.Equal(new[] { 0.6, -1.27 }, new[] { D(pieces["Target"]["PositionX"]), D(pieces["Target"]["PositionY"]) });
 			Assert.Equal(90, D(pieces["Arrow"]["RotationZ"]), 2);
 			Assert.Equal(90, D(pieces["BirdCircle"]["RotationZ"]), 2);
@@ -364,11 +365,15 @@ public class Jobs10To16Tests
 		using (Host h = new Host())
 		{
 			SixPlayed(h);
-			string output = h.Run("call LevelsDisplayController.OnCreateNewLevel; call EditorController.b3; touch began 240 427; touch moved 240 427 began 240 527; "
-				+ "touch moved 240 427 moved 240 577; touch moved 240 427 moved 240 627; touch moved 240 427 moved 240 677; touch ended 240 427 ended 240 677; show");
+			string output = h.Run("call LevelsDisplayController.OnCreateNewLevel; call EditorController.b1; touch began 240 427; touch moved 300 300; touch ended 300 300; "
+				+ "call EditorController.b3; touch began 240 427; touch moved 240 427 began 240 527; "
+				+ "touch moved 240 427 moved 240 577; touch moved 240 427 moved 240 627; touch moved 240 427 moved 240 677; touch ended 240 427 ended 240 677; "
+				+ "touch began 300 300; touch moved 300 300 began 300 400; touch moved 300 300 moved 300 450; touch ended 300 300 ended 300 450; show");
 			Match scale = Regex.Match(Host.Shows(output)[0], @"Arrow\(Clone\) .* turned 90 scale \(([\d.]+),");
 			Assert.True(scale.Success, Host.Shows(output)[0]);
 			Assert.True(double.Parse(scale.Groups[1].Value, CultureInfo.InvariantCulture) > 1, "spreading the fingers shrank the arrow to scale " + scale.Groups[1].Value);
+			// A later pinch starts from the touched piece's own scale, not from the arrow's.
+			Assert.Contains("Target(Clone) sprite=Target at (0.60, -1.27, 0.00) turned 90 scale (1.01, 1.01, 1.01)", Host.Shows(output)[0]);
 		}
 	}
 

@@ -79,30 +79,6 @@ namespace UnityEngine
 		internal long order;
 		Transform tr;
 
-		/// <summary>A game object's tree points back at itself (transform.gameObject), so JSON export writes its own fields.</summary>
-		static GameObject()
-		{
-			LitJson.JsonMapper.RegisterExporter<GameObject>((go, w) =>
-			{
-				Transform t = go.transform;
-				w.WriteObjectStart();
-				w.WritePropertyName("name"); w.Write(go.name);
-				w.WritePropertyName("tag"); w.Write(go.tag);
-				w.WritePropertyName("layer"); w.Write(go.layer);
-				w.WritePropertyName("activeSelf"); w.Write(go.activeSelf);
-				foreach (KeyValuePair<string, Vector3> v in new Dictionary<string, Vector3> { { "position", t.position }, { "eulerAngles", t.eulerAngles }, { "localScale", t.localScale } })
-				{
-					w.WritePropertyName(v.Key);
-					w.WriteObjectStart();
-					w.WritePropertyName("x"); w.Write((double)v.Value.x);
-					w.WritePropertyName("y"); w.Write((double)v.Value.y);
-					w.WritePropertyName("z"); w.Write((double)v.Value.z);
-					w.WriteObjectEnd();
-				}
-				w.WriteObjectEnd();
-			});
-		}
-
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
