@@ -78,10 +78,10 @@ public class GameOverScript : MonoBehaviour {
 				SaveData.SaveProgress();
     
 				UnityAds.gameCount++;
-				// Every numberOfGamesToPlayToShowAd-th completion shows an ad, and only past the
-				// sixth level.
+				// Every numberOfGamesToPlayToShowAd-th completion shows an ad, and only once the
+				// sixth level is played.
 				if (UnityAds.gameCount % UnityAds.numberOfGamesToPlayToShowAd == 0 &&
-				    PlayerData.GetInstance().LevelNumberPlayed > 
+				    PlayerData.GetInstance().LevelNumberPlayed >= 
 				    6) {
 						ShowAd();
 				}

@@ -90,7 +90,6 @@ public class Targetyy : MonoBehaviour {
                 {
                     StartCoroutine(OnGameOver());
                     RecordSolution.pointer = 0;
-                    EventManager.GetInstance().DispatchOnReadyToSubmit();
                 }
                     
                 

@@ -189,6 +189,18 @@ public class Jobs10To16Tests
 		}
 	}
 
+	[Fact]
+	public void TheThirdGameOfALaunchEndingTheTutorialShowsAnAd()
+	{
+		using (Host h = new Host())
+		{
+			h.SignUp("carol", "pw");
+			string output = h.Run(Basic(1) + Basic(2) + "call LevelsDisplayController.OnShowLevels; click LevelButton 7; wait 1.2; " + Hit3 + "; wait 2.5");
+			Assert.Equal(1, Count(output, "[ad] video shown"));
+			Assert.True(output.IndexOf("[ad]") > output.LastIndexOf("> hit "), "the ad comes with Top Down");
+		}
+	}
+
 	// ---- job 12: rate a level ----
 
 	[Fact]
@@ -394,14 +406,16 @@ public class Jobs10To16Tests
 		{
 			SixPlayed(h);
 			// Two lines before the third hit are recorded; one drawn after it is not.
-			string output = h.Run(NewLevel("My Level") + "wait 1.2; show; " + DrawLine + "; mouse down 100 100; mouse up 100 300; " + Hit3 + "; wait 2.5; mouse down 400 100; mouse up 400 300; show");
+			string output = h.Run(NewLevel("My Level") + "wait 1.2; show; " + DrawLine + "; mouse down 100 100; mouse up 100 300; " + Hit3 + "; show; wait 2.5; mouse down 400 100; mouse up 400 300; show");
 			List<string> shows = Host.Shows(output);
 			Assert.Contains("Ball(Clone) sprite=Ball at (-0.40, 2.73, 0.00)", shows[0]);
 			Assert.DoesNotContain("SubmitButton", shows[0]);
-			Assert.Contains("SubmitButton [button]", shows[1]);
-			Assert.Contains("LevelName text=\"My Level\"", shows[1]);
-			Assert.Contains("Target sprite=Target size=(50.00, 50.00) pos=(30.00, -63.50)", shows[1]);
-			Assert.Contains("Arrow sprite=Arrow size=(50.00, 50.00) pos=(0.00, 0.00) turned 90", shows[1]);
+			// The submit button comes once, when the curtain's two seconds are over.
+			Assert.DoesNotContain("SubmitButton", shows[1]);
+			Assert.Contains("SubmitButton [button]", shows[2]);
+			Assert.Contains("LevelName text=\"My Level\"", shows[2]);
+			Assert.Contains("Target sprite=Target size=(50.00, 50.00) pos=(30.00, -63.50)", shows[2]);
+			Assert.Contains("Arrow sprite=Arrow size=(50.00, 50.00) pos=(0.00, 0.00) turned 90", shows[2]);
 			List<Dictionary<string, object>> lines = h.Rows("SELECT * FROM LEVEL_DETAILS WHERE Creator = 'carol' AND Object_Name = 'Line' ORDER BY RotationZ");
 			Assert.Equal(2, lines.Count);
 			Assert.All(lines, l => Assert.Equal("Solution0", l["Object_Type"]));
