@@ -89,8 +89,8 @@ public class PlayObjects : MonoBehaviour
             string select = "select * from LEVEL_DETAILS where Creator = '" + creator + "' and Name = '" + levelName + "' ORDER BY OBJECT_NAME";
             DataTable dt = sqlDB.ExecuteQuery(select);
 
-            // Line rows match no branch below, so levelObj keeps the previous piece and only that
-            // piece is handled again at the end of the loop.
+            // Line rows match no branch below, so levelObj keeps the previous piece (or none yet)
+            // and only that piece is handled again at the end of the loop.
             foreach (DataRow dr in dt.Rows)
             {
                 if (dr["Object_Name"].ToString() == "BlackBox")
@@ -300,7 +300,7 @@ public class PlayObjects : MonoBehaviour
                 }
 
                 // Highlight borders are shown while editing; they are switched off while playing.
-                if (levelObj.GetComponent<Highlight>() != null)
+                if (levelObj != null && levelObj.GetComponent<Highlight>() != null)
                 {
                     levelObj.GetComponent<Highlight>().InActivateBorder();
                 }

@@ -71,9 +71,8 @@ public class SoundManager : MonoBehaviour {
 	void OnSoundToggle(bool _isSoundOn)
 	{
 		canPlaySound = _isSoundOn;
-		// Only the music source is muted on toggle; the continuous source keeps its mute state
-		// until unpause or the next play.
 		musicSource.mute = !_isSoundOn;
+		countiniousSoundSource.mute = !_isSoundOn;
 	}
 	
 	/// <summary>
@@ -144,11 +143,11 @@ public class SoundManager : MonoBehaviour {
 		{
 			return;
 		}
-		// This source is never destroyed, so every call leaves one more AudioSource on the target
-		// object.
+		// Like PlaySound, the source is destroyed after the clip length.
 		AudioSource musicSource = _gameObject.AddComponent<AudioSource>() as AudioSource;
 		musicSource.volume = _volume;
 		musicSource.PlayOneShot (_clip);
+		Destroy(musicSource, _clip.length);
 	}
 }
 

@@ -47,6 +47,7 @@ public class TakeScreenShot : MonoBehaviour
 
         //Write the data into this file
         System.IO.File.WriteAllBytes(path, dataToSave);
+        Destroy(screenShotTex);
 
         // Restores the active render target so later rendering does not read from this texture.
         RenderTexture.active = null;

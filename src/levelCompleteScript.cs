@@ -14,7 +14,7 @@ public class levelCompleteScript : MonoBehaviour
     
     /// <summary>
     /// Submits the default rating, then waits one second before returning to the menu. The Home
-    /// button does the same without waiting, so one completion can submit twice.
+    /// button returns without waiting; the rating is already submitted.
     /// </summary>
     IEnumerator GoHome()
     {
@@ -25,7 +25,6 @@ public class levelCompleteScript : MonoBehaviour
 
     public void OnHomeButton()
     {
-        SaveLevelData.GetComponent<SaveLevelController>().SubmitRating(1, string.Empty, string.Empty, 0, 0, 0d);
         SceneManager.LoadScene("MainMenu");
     }
 
