@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using com.shephertz.app42.paas.sdk.csharp;
 using com.shephertz.app42.paas.sdk.csharp.storage;
 
@@ -61,14 +62,14 @@ public class GetLevelsCallBack7Days : App42CallBack
                 // insert only.
                 if (tblLEVELS.Rows.Count != 0)
                 {
-                    // Restricted to User rows; numbers are formatted with the current culture.
-                    sql = "UPDATE LEVELS SET Difficulty = " + difficulty + ", Likes = " + likes + ", NumberOfPlays = " + numberOfPlays + ", NumberOfPlays7 = " + numberOfPlays7 + ", NumberOfPlays1 = " + numberOfPlays1 + ", Ratings = " + ratings + ", Ratings7 = " + ratings7 + ", Ratings1 = " + ratings1 + ", RankAll = " + rankAll + ",Rank7 = " + rank7 + ",Rank1 = " + rank1 + " WHERE TYPE = 'User' and  CREATOR = '" + EscapeSql(creator) + "' and  NAME = '" + EscapeSql(name) + "'";
+                    // Restricted to User rows; floats are written in the invariant culture.
+                    sql = "UPDATE LEVELS SET Difficulty = " + difficulty.ToString(CultureInfo.InvariantCulture) + ", Likes = " + likes + ", NumberOfPlays = " + numberOfPlays + ", NumberOfPlays7 = " + numberOfPlays7 + ", NumberOfPlays1 = " + numberOfPlays1 + ", Ratings = " + ratings.ToString(CultureInfo.InvariantCulture) + ", Ratings7 = " + ratings7.ToString(CultureInfo.InvariantCulture) + ", Ratings1 = " + ratings1.ToString(CultureInfo.InvariantCulture) + ", RankAll = " + rankAll + ",Rank7 = " + rank7 + ",Rank1 = " + rank1 + " WHERE TYPE = 'User' and  CREATOR = '" + EscapeSql(creator) + "' and  NAME = '" + EscapeSql(name) + "'";
                     sqlDB.ExecuteNonQuery(sql); // Update the table LEVELS                   
                 }
                 else
                 {
                     // Values follow the LEVELS column order positionally.
-                    sql = "INSERT INTO LEVELS VALUES('" + EscapeSql(name) + "','" + EscapeSql(creator) + "','" + EscapeSql(displayName) + "','" + EscapeSql(played) + "'," + difficulty + "," + likes + "," + numberOfPlays + "," + numberOfPlays7 + "," + numberOfPlays1 + "," + ratings + "," + ratings7 + "," + ratings1 + ",'" + EscapeSql(type) + "','" + EscapeSql(status) + "'," + rank1 + "," + rank7 + "," + rankAll + ",'" + EscapeSql(dateTime) + "'," + userLevelNumber + ");";
+                    sql = "INSERT INTO LEVELS VALUES('" + EscapeSql(name) + "','" + EscapeSql(creator) + "','" + EscapeSql(displayName) + "','" + EscapeSql(played) + "'," + difficulty.ToString(CultureInfo.InvariantCulture) + "," + likes + "," + numberOfPlays + "," + numberOfPlays7 + "," + numberOfPlays1 + "," + ratings.ToString(CultureInfo.InvariantCulture) + "," + ratings7.ToString(CultureInfo.InvariantCulture) + "," + ratings1.ToString(CultureInfo.InvariantCulture) + ",'" + EscapeSql(type) + "','" + EscapeSql(status) + "'," + rank1 + "," + rank7 + "," + rankAll + ",'" + EscapeSql(dateTime) + "'," + userLevelNumber + ");";
                     sqlDB.ExecuteNonQuery(sql); // Insert into table LEVELS
 
                     // No Objects array means no detail rows are written.
@@ -87,7 +88,7 @@ public class GetLevelsCallBack7Days : App42CallBack
                         float scaleY = jsonResult["Objects"][j]["ScaleY"].AsFloat;
                         float scaleZ = jsonResult["Objects"][j]["ScaleZ"].AsFloat;
 
-                        sql = "INSERT INTO LEVEL_DETAILS VALUES('" + EscapeSql(name) + "','" + EscapeSql(creator) + "','" + EscapeSql(objectName) + "','" + EscapeSql(objectType) + "'," + positionX + "," + positionY + "," + positionZ + "," + rotationX + "," + rotationY + "," + rotationZ + "," + rotationW + "," + scaleX + "," + scaleY + "," + scaleZ + ");";
+                        sql = "INSERT INTO LEVEL_DETAILS VALUES('" + EscapeSql(name) + "','" + EscapeSql(creator) + "','" + EscapeSql(objectName) + "','" + EscapeSql(objectType) + "'," + positionX.ToString(CultureInfo.InvariantCulture) + "," + positionY.ToString(CultureInfo.InvariantCulture) + "," + positionZ.ToString(CultureInfo.InvariantCulture) + "," + rotationX.ToString(CultureInfo.InvariantCulture) + "," + rotationY.ToString(CultureInfo.InvariantCulture) + "," + rotationZ.ToString(CultureInfo.InvariantCulture) + "," + rotationW.ToString(CultureInfo.InvariantCulture) + "," + scaleX.ToString(CultureInfo.InvariantCulture) + "," + scaleY.ToString(CultureInfo.InvariantCulture) + "," + scaleZ.ToString(CultureInfo.InvariantCulture) + ");";
                         sqlDB.ExecuteNonQuery(sql); // Insert into table LEVEL_DETAILS                     
                     }
                 }
@@ -113,8 +114,8 @@ public class GetLevelsCallBack7Days : App42CallBack
         }
         else
         {
-            // Other failures raise the overall-rank failed event, not a weekly one.
-            EventManager.GetInstance().DispatchOnGetLevelsRankAllFailed();
+            // Other failures raise the weekly failed event, so the weekly list grows from local rows.
+            EventManager.GetInstance().DispatchGetLastRefreshDateTimeRank7DaysFailed();
         }
     }
 

@@ -431,7 +431,7 @@ public class LevelsDisplayController: MonoBehaviour {
 	/// connection sqlDB currently holds.
 	/// </summary>
 	private void CountMyLevels () {
-		string query = "select Count(*) as MyLevels from Levels where creator='" + EscapeSql (PlayerData.GetInstance ().FbID != string.Empty ? PlayerData.GetInstance ().FbID : PlayerData.GetInstance ().LoggedInUser) + "'";
+		string query = "select Count(*) as MyLevels from Levels where creator='" + EscapeSql (PlayerData.GetInstance ().FbID != string.Empty && PlayerData.GetInstance ().FbID != null ? PlayerData.GetInstance ().FbID : PlayerData.GetInstance ().LoggedInUser) + "'";
 		try {
 			DataTable dt = sqlDB.ExecuteQuery (query);
 			if (dt.Rows.Count > 0) {
@@ -982,9 +982,8 @@ public class LevelsDisplayController: MonoBehaviour {
 		DeselectButtons ();
 		CircleMy.GetComponent<Image>().sprite = SelectedButtonSprite;
 		string uuid = PlayerData.GetInstance().LoggedInUser;
-		// Only an empty FbID falls back to LoggedInUser. A null FbID is kept as the key, and
-		// EscapeSql then turns it into an empty literal.
-		if (PlayerData.GetInstance ().FbID != string.Empty) {
+		// A null or empty FbID falls back to LoggedInUser.
+		if (PlayerData.GetInstance ().FbID != string.Empty && PlayerData.GetInstance ().FbID != null) {
 			uuid = PlayerData.GetInstance ().FbID;
 		}
 		for (int i = content.transform.childCount - 1; i >= 0; i--) {
@@ -1146,7 +1145,7 @@ public class LevelsDisplayController: MonoBehaviour {
 		CircleFriends.GetComponent<Image>().sprite = SelectedButtonSprite;
 
 		string uuid = PlayerData.GetInstance().LoggedInUser;
-		if (PlayerData.GetInstance ().FbID != string.Empty) {
+		if (PlayerData.GetInstance ().FbID != string.Empty && PlayerData.GetInstance ().FbID != null) {
 			uuid = PlayerData.GetInstance ().FbID;
 		}
 		for (int i = content.transform.childCount - 1; i >= 0; i--) {
@@ -1494,13 +1493,13 @@ public class LevelsDisplayController: MonoBehaviour {
 
 	public void OnCreateNewLevel () {
 		SoundManager1.GetInstance ().PlaySingle ("BtnSound");
-		SoundManager1.GetInstance ().musicSource.Stop ();
 		// Creating levels needs 6 played levels, the same threshold as unlocking community levels.
-		// Music is stopped even when creation is refused.
+		// Music is stopped only when the editor opens.
 		if (PlayerData.GetInstance ().LevelNumberPlayed < 6) {
 			OnLockedLevelPressed ();
 			return;
 		}
+		SoundManager1.GetInstance ().musicSource.Stop ();
 		// Empty creator and name tell the editor to start a new level instead of loading one.
 		PlayerData.GetInstance().LastLevelCreator = string.Empty;
 		PlayerData.GetInstance().LastLevelName = string.Empty;

@@ -10,6 +10,7 @@ using System.IO;
 using com.shephertz.app42.paas.sdk.csharp.customcode;
 using System.Data;
 using System;
+using System.Globalization;
 using com.shephertz.app42.paas.sdk.csharp.upload;
 using AssemblyCSharp;
 
@@ -340,7 +341,7 @@ public class SaveLevelController : MonoBehaviour {
 
 
 		}catch(Exception e){
-			
+			OnSubmitLevelFailed ();
 		}
 
 	}
@@ -501,7 +502,7 @@ public class SaveLevelController : MonoBehaviour {
 				}
 				
 				string Query4 = "UPDATE LEVELS SET" +
-						" Ratings = "+newRating+", NumberOfPlays = "+numOfPlays+", Likes = "+likes+", Played = 'Yes' "+
+						" Ratings = "+newRating.ToString(CultureInfo.InvariantCulture)+", NumberOfPlays = "+numOfPlays+", Likes = "+likes+", Played = 'Yes' "+
 						" WHERE  CREATOR = '"+SqlEscape(LevelCreator)+"' and  NAME = '"+SqlEscape(LevelName)+"'";
 				sqlDB.ExecuteNonQuery(Query4);
 			

@@ -2,6 +2,7 @@ using LitJson;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,6 +26,7 @@ public class SplashAndLoading : MonoBehaviour
     [SerializeField]
     private Animator animator;
     private bool canLoadNextScene = false;
+    private bool levelInsertFailed = false;
 
     /// <summary>
     /// Both coroutines start in the same frame; the cutscene only moves on after
@@ -45,8 +47,8 @@ public class SplashAndLoading : MonoBehaviour
         soundManager.PlaySound(clip, 1);
         animator.Play("CompanyLogo");
         yield return new WaitForSeconds(clip.length);
-        // If database creation fails, canLoadNextScene is never set and this loop keeps polling,
-        // so the splash screen stays up and shows the error text.
+        // If database creation or update fails, canLoadNextScene is never set and this loop keeps
+        // polling, so the splash screen stays up and shows the error text.
         while (!canLoadNextScene)
         {
             yield return new WaitForSeconds(.3f);
@@ -101,8 +103,11 @@ public class SplashAndLoading : MonoBehaviour
                         ReadJSONAndPopulateStandardLevels();
                         // Recording version 1 after a fresh build stops
                         // checkCurrentVersionIsUpToDate from rerunning the update on the next
-                        // launch.
-                        PlayerData.GetInstance().BrainCellsVersion = 1;
+                        // launch; after a failed level insert the update runs again to add it.
+                        if (!levelInsertFailed)
+                        {
+                            PlayerData.GetInstance().BrainCellsVersion = 1;
+                        }
                         SaveData.SaveProgress();
                         canLoadNextScene = true;
                     }
@@ -124,11 +129,18 @@ public class SplashAndLoading : MonoBehaviour
         }
         else
         {
-            sqlDB = new SqliteDatabase("config.db");
-            // This runs before canLoadNextScene is set, so the update completes before the scene
-            // can change.
-            checkCurrentVersionIsUpToDate();
-            canLoadNextScene = true;
+            try
+            {
+                sqlDB = new SqliteDatabase("config.db");
+                // This runs before canLoadNextScene is set, so the update completes before the scene
+                // can change.
+                checkCurrentVersionIsUpToDate();
+                canLoadNextScene = true;
+            }
+            catch (Exception e)
+            {
+                DebugText.text = "Cant Update DB.. Loading Cancelled" + e.Message;
+            }
         }
     }
     /// <summary>
@@ -168,9 +180,9 @@ public class SplashAndLoading : MonoBehaviour
             string Creator = myObject["LEVELS"][i]["Creator"].ToString();
             string DisplayName = myObject["LEVELS"][i]["DisplayName"].ToString();
             string Played = myObject["LEVELS"][i]["Played"].ToString();
-            // Parsing uses the current culture. Numbers concatenated into SQL below also use the
-            // current culture, so a comma decimal separator would split one value into two SQL
-            // values.
+            // Parsing uses the current culture, the one LitJson's ToString writes numbers in.
+            // Floats concatenated into SQL below use the invariant culture, so a comma decimal
+            // separator cannot split one value into two SQL values.
             Single Difficulty = Single.Parse(myObject["LEVELS"][i]["Difficulty"].ToString());
             int Likes = int.Parse(myObject["LEVELS"][i]["Likes"].ToString());
             int NumberOfPlays = int.Parse(myObject["LEVELS"][i]["NumberOfPlays"].ToString());
@@ -198,8 +210,8 @@ public class SplashAndLoading : MonoBehaviour
             try
             {
                 string query;
-                query = "INSERT INTO LEVELS VALUES('" + SqlEscape(Name) + "','" + SqlEscape(Creator) + "','" + SqlEscape(DisplayName) + "','" + SqlEscape(Played) + "'," + Difficulty + "," + Likes
-                    + "," + NumberOfPlays + "," + NumberOfPlays7 + "," + NumberOfPlays1 + "," + Ratings + "," + Ratings7 + "," + Ratings1 + ",'" + SqlEscape(Type) + "','" + SqlEscape(Status) + "',"
+                query = "INSERT INTO LEVELS VALUES('" + SqlEscape(Name) + "','" + SqlEscape(Creator) + "','" + SqlEscape(DisplayName) + "','" + SqlEscape(Played) + "'," + Difficulty.ToString(CultureInfo.InvariantCulture) + "," + Likes
+                    + "," + NumberOfPlays + "," + NumberOfPlays7 + "," + NumberOfPlays1 + "," + Ratings.ToString(CultureInfo.InvariantCulture) + "," + Ratings7.ToString(CultureInfo.InvariantCulture) + "," + Ratings1.ToString(CultureInfo.InvariantCulture) + ",'" + SqlEscape(Type) + "','" + SqlEscape(Status) + "',"
                     + Rank1 + "," + Rank7 + "," + RankAll + ",'" + DateTime + "', 0);";
 
                 sqlDB.ExecuteNonQuery(query);
@@ -220,13 +232,14 @@ public class SplashAndLoading : MonoBehaviour
                     Single ScaleX = Single.Parse(myObject["LEVELS"][i]["Objects"][j]["ScaleX"].ToString());
                     Single ScaleY = Single.Parse(myObject["LEVELS"][i]["Objects"][j]["ScaleY"].ToString());
                     Single ScaleZ = Single.Parse(myObject["LEVELS"][i]["Objects"][j]["ScaleZ"].ToString());
-                    query = "INSERT INTO LEVEL_DETAILS VALUES('" + SqlEscape(Name) + "','" + SqlEscape(Creator) + "','" + SqlEscape(ObjectName) + "','" + SqlEscape(ObjectType) + "'," + PositionX + "," + PositionY + "," + PositionZ + "," + RotationX + "," + RotationY + "," + RotationZ + "," + RotationW + "," + ScaleX + "," + ScaleY + "," + ScaleZ + ");";
+                    query = "INSERT INTO LEVEL_DETAILS VALUES('" + SqlEscape(Name) + "','" + SqlEscape(Creator) + "','" + SqlEscape(ObjectName) + "','" + SqlEscape(ObjectType) + "'," + PositionX.ToString(CultureInfo.InvariantCulture) + "," + PositionY.ToString(CultureInfo.InvariantCulture) + "," + PositionZ.ToString(CultureInfo.InvariantCulture) + "," + RotationX.ToString(CultureInfo.InvariantCulture) + "," + RotationY.ToString(CultureInfo.InvariantCulture) + "," + RotationZ.ToString(CultureInfo.InvariantCulture) + "," + RotationW.ToString(CultureInfo.InvariantCulture) + "," + ScaleX.ToString(CultureInfo.InvariantCulture) + "," + ScaleY.ToString(CultureInfo.InvariantCulture) + "," + ScaleZ.ToString(CultureInfo.InvariantCulture) + ");";
                     sqlDB.ExecuteNonQuery(query);
                 }
             }
             catch (Exception exc)
             {
                 ExceptionText.text = exc.Message;
+                levelInsertFailed = true;
             }
             
         }
@@ -282,8 +295,8 @@ public class SplashAndLoading : MonoBehaviour
                 + universalNow.Second.ToString("D2");
                 try
                 {
-                    query = "INSERT INTO LEVELS VALUES('" + SqlEscape(Name) + "','" + SqlEscape(Creator) + "','" + SqlEscape(DisplayName) + "','" + SqlEscape(Played) + "'," + Difficulty + "," + Likes
-                        + "," + NumberOfPlays + "," + NumberOfPlays7 + "," + NumberOfPlays1 + "," + Ratings + "," + Ratings7 + "," + Ratings1 + ",'" + SqlEscape(Type) + "','" + SqlEscape(Status) + "',"
+                    query = "INSERT INTO LEVELS VALUES('" + SqlEscape(Name) + "','" + SqlEscape(Creator) + "','" + SqlEscape(DisplayName) + "','" + SqlEscape(Played) + "'," + Difficulty.ToString(CultureInfo.InvariantCulture) + "," + Likes
+                        + "," + NumberOfPlays + "," + NumberOfPlays7 + "," + NumberOfPlays1 + "," + Ratings.ToString(CultureInfo.InvariantCulture) + "," + Ratings7.ToString(CultureInfo.InvariantCulture) + "," + Ratings1.ToString(CultureInfo.InvariantCulture) + ",'" + SqlEscape(Type) + "','" + SqlEscape(Status) + "',"
                         + Rank1 + "," + Rank7 + "," + RankAll + ",'" + DateTime + "', 0);";
 
                     sqlDB.ExecuteNonQuery(query);
@@ -302,7 +315,7 @@ public class SplashAndLoading : MonoBehaviour
                         Single ScaleX = Single.Parse(myObject["LEVELS"][i]["Objects"][j]["ScaleX"].ToString());
                         Single ScaleY = Single.Parse(myObject["LEVELS"][i]["Objects"][j]["ScaleY"].ToString());
                         Single ScaleZ = Single.Parse(myObject["LEVELS"][i]["Objects"][j]["ScaleZ"].ToString());
-                        query = "INSERT INTO LEVEL_DETAILS VALUES('" + SqlEscape(Name) + "','" + SqlEscape(Creator) + "','" + SqlEscape(ObjectName) + "','" + SqlEscape(ObjectType) + "'," + PositionX + "," + PositionY + "," + PositionZ + "," + RotationX + "," + RotationY + "," + RotationZ + "," + RotationW + "," + ScaleX + "," + ScaleY + "," + ScaleZ + ");";
+                        query = "INSERT INTO LEVEL_DETAILS VALUES('" + SqlEscape(Name) + "','" + SqlEscape(Creator) + "','" + SqlEscape(ObjectName) + "','" + SqlEscape(ObjectType) + "'," + PositionX.ToString(CultureInfo.InvariantCulture) + "," + PositionY.ToString(CultureInfo.InvariantCulture) + "," + PositionZ.ToString(CultureInfo.InvariantCulture) + "," + RotationX.ToString(CultureInfo.InvariantCulture) + "," + RotationY.ToString(CultureInfo.InvariantCulture) + "," + RotationZ.ToString(CultureInfo.InvariantCulture) + "," + RotationW.ToString(CultureInfo.InvariantCulture) + "," + ScaleX.ToString(CultureInfo.InvariantCulture) + "," + ScaleY.ToString(CultureInfo.InvariantCulture) + "," + ScaleZ.ToString(CultureInfo.InvariantCulture) + ");";
                         sqlDB.ExecuteNonQuery(query);
                     }
                 }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using com.shephertz.app42.paas.sdk.csharp;
 using Xunit;
 
 /// <summary>
@@ -56,6 +57,16 @@ public class Jobs1To9Tests
 			new BinaryFormatter().Serialize(f, payload);
 	}
 
+	/// <summary>A progress file from before the version field (version 0), signed in as user, with that Facebook id.</summary>
+	static void WriteOldProgress(Host h, string user, string fbId = "")
+	{
+		Type type = typeof(SaveData).Assembly.GetType("GameProgress");
+		object old = Activator.CreateInstance(type, true);
+		type.GetField("loggedInUser", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(old, user);
+		type.GetField("fbID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(old, fbId);
+		WriteProgress(h, old);
+	}
+
 	/// <summary>
 	/// The store's ranking dates and twelve user levels U01..U12: RankAll i, Rank1 13-i, Rank7
 	/// (i+5)%12+1 (U07 first), each with one Brain at (0.5, 1.5).
@@ -96,11 +107,7 @@ public class Jobs1To9Tests
 		{
 			h.SignUp("alice", "pw");
 			h.Sql("DELETE FROM LEVELS WHERE Name = 'Top Down'; DELETE FROM LEVEL_DETAILS WHERE Name = 'Top Down'; UPDATE LEVELS SET Played = 'Yes' WHERE Name = 'Nu Bee'");
-			// A progress file from before the version field: signed in, version 0.
-			Type type = typeof(SaveData).Assembly.GetType("GameProgress");
-			object old = Activator.CreateInstance(type, true);
-			type.GetField("loggedInUser", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(old, "alice");
-			WriteProgress(h, old);
+			WriteOldProgress(h, "alice");
 			Assert.Contains("[scene] MainMenu", h.Run(""));
 			Assert.Equal(7, h.Rows("SELECT * FROM LEVELS WHERE Type = 'Standard'").Count);
 			Assert.Equal(3, h.Rows("SELECT * FROM LEVEL_DETAILS WHERE Name = 'Top Down'").Count);
@@ -109,6 +116,20 @@ public class Jobs1To9Tests
 			h.Sql("DELETE FROM LEVELS WHERE Name = 'Top Down'");
 			Assert.Contains("[scene] MainMenu", h.Run(""));
 			Assert.Empty(h.Rows("SELECT * FROM LEVELS WHERE Name = 'Top Down'"));
+		}
+	}
+
+	[Fact]
+	public void ALaterLaunchWhoseUpdateFailsStaysOnTheSplashWithTheError()
+	{
+		using (Host h = new Host())
+		{
+			h.SignUp("alice", "pw");
+			h.Sql("DROP TABLE LEVELS");
+			WriteOldProgress(h, "alice");
+			string output = h.Run("wait 1; show");
+			Assert.Contains("DebugText text=\"Cant Update DB.. Loading Cancelled", output);
+			Assert.DoesNotContain("[scene] MainMenu", output);
 		}
 	}
 
@@ -232,6 +253,20 @@ public class Jobs1To9Tests
 	}
 
 	[Fact]
+	public void MyLevelsListsThePlayersLevelsWhenTheSavedFacebookIdIsNull()
+	{
+		using (Host h = new Host())
+		{
+			h.SignUp("alice", "pw");
+			h.Sql("INSERT INTO LEVELS (Name, Creator, DisplayName, Played, Ratings, Type, Status, RankAll) VALUES ('Done', 'alice', 'alice', 'No', 0, 'User', 'Complete', 1)");
+			WriteOldProgress(h, "alice", null);
+			string show = Host.Shows(h.Run(Levels + "click CircleButton; show"))[0];
+			Assert.Equal(new[] { "Done locked" }, Tiles(show));
+			Assert.Contains("MyLevelsCount text=\"Mine\\n1\"", show);
+		}
+	}
+
+	[Fact]
 	public void CreatorPageFetchesTheProfileLevelsAndRatingsAndShowsTheCreator()
 	{
 		using (Host h = new Host())
@@ -310,6 +345,24 @@ public class Jobs1To9Tests
 			Assert.Equal(Names(shows[4]), Names(shows[5]));
 			Assert.DoesNotContain("Check Connection", output);
 		}
+	}
+
+	/// <summary>
+	/// A weekly page the store fails to send (not a 2600-2611 no-data code) is a weekly failure, which
+	/// grows that list from local rows.
+	/// </summary>
+	[Fact]
+	public void AWeeklyPageTheStoreFailsToSendIsAWeeklyFailure()
+	{
+		int weekly = 0, overall = 0;
+		EventManager.GetLastRefreshDateTimeRank7DaysFailed onWeekly = () => weekly++;
+		EventManager.GetLevelsRankAllFailed onOverall = () => overall++;
+		EventManager.GetInstance().OnGetLastRefreshDateTimeRank7DaysFailed += onWeekly;
+		EventManager.GetInstance().OnGetLevelsRankAllFailed += onOverall;
+		new GetLevelsCallBack7Days().OnException(new App42Exception("Internal Server Error", 500, 1500));
+		EventManager.GetInstance().OnGetLastRefreshDateTimeRank7DaysFailed -= onWeekly;
+		EventManager.GetInstance().OnGetLevelsRankAllFailed -= onOverall;
+		Assert.Equal(new[] { 1, 0 }, new[] { weekly, overall });
 	}
 
 	[Fact]
