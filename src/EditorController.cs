@@ -360,7 +360,7 @@ public class EditorController : MonoBehaviour
         {
             // Counts this user's levels that already use the name. The Records alias is read
             // below.
-            string stm = "SELECT count(*) Records FROM LEVELS WHERE NAME = '" + SqlText.Escape(givenLevelName.text) + "' and Creator = '"+SqlText.Escape(PlayerData.GetInstance().FbID==string.Empty ? PlayerData.GetInstance().LoggedInUser : PlayerData.GetInstance().FbID)+"'";
+            string stm = "SELECT count(*) Records FROM LEVELS WHERE NAME = '" + SqlText.Escape(givenLevelName.text) + "' and Creator = '"+SqlText.Escape(PlayerData.GetInstance().FbID==string.Empty || PlayerData.GetInstance().FbID==null ? PlayerData.GetInstance().LoggedInUser : PlayerData.GetInstance().FbID)+"'";
             DataTable dt = sqlDB.ExecuteQuery(stm);
 
             foreach (DataRow row in dt.Rows)
@@ -378,7 +378,7 @@ public class EditorController : MonoBehaviour
 
                     // The creator is the Facebook ID when one is set, otherwise the logged-in
                     // user.
-                    if(PlayerData.GetInstance().FbID==string.Empty)
+                    if(PlayerData.GetInstance().FbID==string.Empty || PlayerData.GetInstance().FbID==null)
                     {
                         PlayerData.GetInstance().LastLevelCreator=PlayerData.GetInstance().LoggedInUser;
                     }

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -368,6 +371,23 @@ public class Jobs10To16Tests
 			Assert.Contains("Message text=\"You already have a level named My Level\\n use a different name\"", output);
 			Assert.DoesNotContain("[scene] EditPlay", output);
 			Assert.Contains("MyLevelsCount text=\"Mine\\n1\"", h.Run("call LevelsDisplayController.OnShowLevels; call LevelsDisplayController.showCircle; show"));
+		}
+	}
+
+	[Fact]
+	public void ANullFacebookIdSavesTheLevelUnderTheLoginName()
+	{
+		using (Host h = new Host())
+		{
+			SixPlayed(h);
+			// A progress file whose Facebook id is null, as one saved before that field was kept.
+			string file = Path.Combine(h.Data, "progress.dat");
+			object progress;
+			using (FileStream f = File.OpenRead(file)) progress = new BinaryFormatter().Deserialize(f);
+			progress.GetType().GetField("fbID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(progress, null);
+			using (FileStream f = File.Create(file)) new BinaryFormatter().Serialize(f, progress);
+			h.Run(NewLevel("My Level"));
+			Assert.Equal(3L, One(h, "SELECT count(*) FROM LEVEL_DETAILS WHERE Creator = 'carol' AND Name = 'My Level'"));
 		}
 	}
 
